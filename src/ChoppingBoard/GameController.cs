@@ -1,0 +1,16 @@
+using GlobalGameScripts;
+using Torrotec.Framework.Console;
+using UnityEngine;
+
+namespace ChoppingBoard
+{
+    public class GameController
+    {
+        /// <summary>
+        /// Built eagerly at install, so these parameters' bindings must resolve.
+        /// </summary>
+        public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
+        {
+        }
+    }
+}

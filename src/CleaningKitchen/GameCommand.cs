@@ -1,0 +1,16 @@
+using Torrotec.Framework.Console;
+
+namespace CleaningKitchen
+{
+    public class GameCommand : ICommandClass
+    {
+        /// <summary>
+        /// Console command Yo only answers with the same word.
+        /// </summary>
+        [Command("Yo")]
+        public string Yo()
+        {
+            return string.Format("Yo");
+        }
+    }
+}

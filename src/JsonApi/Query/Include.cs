@@ -1,0 +1,9 @@
+namespace JsonApi.Query
+{
+	/// <summary>
+	/// Has no members, and Request adds nothing from it to the URL.
+	/// </summary>
+	public class Include
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Torrotec.Framework
+{
+	public class AuthenticationException : Exception
+	{
+		public AuthenticationException() { }
+		public AuthenticationException(string message) : base(message) { }
+		public AuthenticationException(string message, Exception inner) : base(message, inner) { }
+		protected AuthenticationException(
+		  System.Runtime.Serialization.SerializationInfo info,
+		  System.Runtime.Serialization.StreamingContext context)
+			: base(info, context) { }
+	}
+}

@@ -1,0 +1,28 @@
+using Torrotec.Framework.Models;
+using UnityEngine;
+using Zenject;
+
+namespace Torrotec.Framework.Controllers.Instructions
+{
+    /// <summary>
+    /// Help screen controller. Only SceneControl is kept from the injected services.
+    /// </summary>
+    public class InstructionsController : MonoBehaviour
+    {
+        SceneControl sceneControl;
+        
+        [Inject]
+        public void MonoConstructor(SceneControl sceneControl, IPlayerService playerService, IGamePreferenceService gamePreferenceService)
+        {
+            this.sceneControl = sceneControl;
+        }
+
+        public void OnClickReturn()
+        {
+            // Loads the main menu and unloads help in a single loader operation.
+            this.sceneControl.Loader.EnqueueSceneForLoading(this.sceneControl.Scenes.MainMenuScene);
+            this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.HelpScene);
+            this.sceneControl.Loader.Start();
+        }
+    }
+}
