@@ -1,5 +1,4 @@
 using System;
-using Torrotec.Framework.Authentication;
 using Torrotec.Framework.Models.Login;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Core;
-using JsonApiSerializer;
 using UnityEngine;
 using RSG;
 using UnityHTTP;

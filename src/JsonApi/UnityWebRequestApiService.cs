@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
-using Core;
-using JsonApiSerializer;
 using UnityEngine;
 using RSG;
 using UnityEngine.Experimental.Networking;

@@ -1,6 +1,5 @@
 namespace Quiz
 {
-    using Fungus;
     using GlobalGameScripts;
     using Torrotec.Framework;
     using Torrotec.Framework.Console;

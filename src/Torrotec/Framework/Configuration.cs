@@ -6,7 +6,6 @@ namespace Torrotec.Framework
     using System;
     using System.Collections.Generic;
     using System.Collections.Concurrent;
-    using Database.Upgrading;
 
     /// <summary>
     /// A named set of typed settings stored in the local database. The entries are kept in one

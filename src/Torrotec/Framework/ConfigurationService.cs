@@ -1,6 +1,5 @@
 namespace Torrotec.Framework
 {
-    using Torrotec.Framework.IO.LineReader;
 
     using JsonApi;
 

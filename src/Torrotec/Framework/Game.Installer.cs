@@ -2,7 +2,6 @@ using System;
 using Torrotec.Framework.API;
 using Torrotec.Framework.API.Background;
 using Torrotec.Framework.API.Endpoint;
-using Torrotec.Framework.CrossPromotion;
 using Torrotec.Framework.Console;
 using Torrotec.Framework.Console.Commands;
 using Torrotec.Framework.Database;
@@ -12,7 +11,6 @@ using Torrotec.Framework.Utilities;
 using JsonApi;
 using UnityEngine;
 using Zenject;
-using Torrotec.Framework.Authentication;
 using AutoFill;
 
 namespace Torrotec.Framework

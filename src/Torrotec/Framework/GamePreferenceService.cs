@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using Torrotec.Framework.Extensions;
-using Torrotec.Framework.Fetcher;
-using Torrotec.Framework.Tools;
 using Zenject;
 
 namespace Torrotec.Framework

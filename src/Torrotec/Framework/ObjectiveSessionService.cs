@@ -1,11 +1,8 @@
 using System;
 using Torrotec.Framework;
-using Promises;
 using Zenject;
 using JsonApi;
 using UnityEngine.Assertions;
-using Sirenix.OdinInspector;
-using UnityEngine.Networking;
 using Torrotec.Framework.Database;
 using Torrotec.Framework.Time;
 using Torrotec.Framework.API.Endpoint;

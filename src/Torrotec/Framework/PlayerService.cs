@@ -4,7 +4,6 @@ using JsonApi;
 using RSG;
 using UnityEngine.Assertions;
 using Zenject;
-using UniGLTF;
 
 namespace Torrotec.Framework
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Torrotec.Framework;
-using Promises;
 using Zenject;
-using RestSharp;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using JsonApi;
-using Sirenix.OdinInspector;
 using Torrotec.Framework.Time;
 using Torrotec.Framework.API.Endpoint;
 

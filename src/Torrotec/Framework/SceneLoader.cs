@@ -231,12 +231,12 @@ namespace Torrotec.Framework
 
             this.loadingSceneName = loadingSceneName;
             this.minimumLoadTime = minimumLoadTime;
-            timeScaleOnStartLoad = Time.timeScale;
+            timeScaleOnStartLoad = UnityEngine.Time.timeScale;
 
             Application.backgroundLoadingPriority = loadPriority;
             // Game time is paused during loading. The earlier value is saved above and restored in
             // ActivateScenes.
-            Time.timeScale = 0;
+            UnityEngine.Time.timeScale = 0;
 
             if (loadingSceneName != null)
             {
@@ -278,7 +278,7 @@ namespace Torrotec.Framework
             {
                 // Uses unscaled time because Time.timeScale is 0 while loading, and scaled time
                 // would not advance. Time spent showing the loading scene is not counted.
-                currentLoadTime += Time.unscaledDeltaTime;
+                currentLoadTime += UnityEngine.Time.unscaledDeltaTime;
             }
 
             switch (sceneloaderState)
@@ -400,7 +400,7 @@ namespace Torrotec.Framework
                 Resources.UnloadUnusedAssets();
             }
 
-            Time.timeScale = timeScaleOnStartLoad;
+            UnityEngine.Time.timeScale = timeScaleOnStartLoad;
 
             // Reset runs before the event so handlers can enqueue and Start a new run while the
             // loader is Idle.

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Torrotec.Framework;
-using Promises;
 using Zenject;
 using JsonApi;
 using UnityEngine.Assertions;
-using Sirenix.OdinInspector;
 using Torrotec.Framework.Time;
 
 namespace Torrotec.Framework

@@ -1,7 +1,6 @@
 using Torrotec.Framework.Database;
 using UnityEngine;
 using System;
-using UniGLTF;
 
 namespace Torrotec.Framework
 {

@@ -49,7 +49,7 @@ namespace Torrotec.Framework.Controllers
 
 		void Update()
 		{
-			this.timer += Time.deltaTime;
+			this.timer += UnityEngine.Time.deltaTime;
 
 			if (this.timer >= this.timePerImage)
 			{

@@ -30,7 +30,7 @@ namespace Torrotec.Framework.Utilities
                 return;
             }
 
-            remaining -= Time.deltaTime;
+            remaining -= UnityEngine.Time.deltaTime;
 
             if (remaining <= 0)
             {

@@ -229,7 +229,7 @@ namespace Torrotec.Framework.Controllers.MissionSelection
                 Color newColor = new Color(Mathf.Lerp(current.r, aValue.r, t), Mathf.Lerp(current.g, aValue.g, t), Mathf.Lerp(current.b, aValue.b, t), Mathf.Lerp(current.a, aValue.a, t));
                 r.SetColor(newColor);
                 yield return null;
-                t += Time.deltaTime / aTime;
+                t += UnityEngine.Time.deltaTime / aTime;
             }
 
             // Each renderer's coroutine re-enables the button when its own fade ends.

@@ -1,0 +1,10 @@
+// Stand-in for TextMeshPro (TMPro.FontStyles), the style of a label's text.
+namespace TMPro
+{
+    public enum FontStyles
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2
+    }
+}

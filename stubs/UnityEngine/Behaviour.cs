@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine: UnityEngine.Behaviour, a component that can be enabled and disabled.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        private bool enabledValue = true;
+
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (enabledValue != value)
+                {
+                    enabledValue = value;
+                    Engine.Refresh(this);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return enabledState; }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: UnityEngine.CanvasGroup, alpha and interactivity of a UI branch.
+namespace UnityEngine
+{
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1;
+
+        public bool interactable { get; set; } = true;
+
+        public bool blocksRaycasts { get; set; } = true;
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine: UnityEngine.Color, RGBA from 0 to 1.
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a = 1)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color white
+        {
+            get { return new Color(1, 1, 1); }
+        }
+
+        public static Color black
+        {
+            get { return new Color(0, 0, 0); }
+        }
+
+        public static Color red
+        {
+            get { return new Color(1, 0, 0); }
+        }
+
+        public static bool operator ==(Color x, Color y)
+        {
+            return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
+        }
+
+        public static bool operator !=(Color x, Color y)
+        {
+            return !(x == y);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Color c && c == this;
+        }
+
+        public override int GetHashCode()
+        {
+            return r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() >> 1;
+        }
+
+        public override string ToString()
+        {
+            return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine: UnityEngine.EventSystems.PointerEventData, a pointer event.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 delta { get; set; }
+
+        public GameObject pointerDrag { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: UnityEngine.Resolution, a screen size in pixels.
+namespace UnityEngine
+{
+    public struct Resolution
+    {
+        public int width { get; set; }
+
+        public int height { get; set; }
+    }
+}

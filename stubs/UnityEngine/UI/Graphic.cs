@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine: UnityEngine.UI.Graphic, a UI element that draws (nothing is drawn
+// here: only its colour is kept).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+
+        public bool raycastTarget { get; set; } = true;
+
+        public RectTransform rectTransform
+        {
+            get { return transform as RectTransform; }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect, a scrolling view of its content.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content { get; set; }
+
+        public float verticalNormalizedPosition { get; set; } = 1;
+    }
+}

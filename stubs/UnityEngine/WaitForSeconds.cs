@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine: UnityEngine.WaitForSeconds, a coroutine's wait in scaled time.
+namespace UnityEngine
+{
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for Zenject: what one Bind call holds (contracts, id, how to make the value, scope).
+using System;
+using System.Collections.Generic;
+
+namespace Zenject
+{
+    internal sealed class Binding
+    {
+        public readonly List<Type> Contracts = new List<Type>();
+        public object Id;
+        public Type Concrete;
+        public object Instance;
+        public bool HasInstance;
+        public bool OnNewGameObject;
+        public UnityEngine.Object Prefab;
+        public bool Single;
+        public object[] Arguments = new object[0];
+    }
+}
