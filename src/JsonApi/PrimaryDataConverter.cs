@@ -123,7 +123,7 @@ namespace JsonApi
 
             // A single resource is written as one object; any other type is written as an array.
             // Resources that fail to serialize are left out of the array.
-            if (typedInstance.Type == PrimaryData.DataType.Single)
+            if (typedInstance.Type == PrimaryDataType.SingleResource)
             {
                 fsData resourceData;
                 if (Serializer.TrySerialize(typedInstance.Resource, out resourceData).Succeeded)

@@ -12,8 +12,8 @@ namespace JsonApi
         private StringBuilder fullUrlBuilder = new StringBuilder();
 
 		private Headers headers = new Headers();
-		private JsonApi.Query.Sort sort = new JsonApi.Query.Sort();
-		private JsonApi.Query.Paging paging = new JsonApi.Query.Paging();
+		private Query.Sort sort = new Query.Sort();
+		private Query.Paging paging = new Query.Paging();
 		private string domain = null;
 		private string resourcePath = null;
 		private string payload = null;
@@ -29,13 +29,13 @@ namespace JsonApi
 			set { headers = value; }
 		}
 		
-        public JsonApi.Query.Sort Sorting
+        public Query.Sort Sorting
 		{
 			get { return sort; }
 			set { sort = value; }
 		}
 		
-        public JsonApi.Query.Paging Paging
+        public Query.Paging Paging
 		{
 			get { return paging; }
 			set { paging = value; }

@@ -52,5 +52,10 @@ namespace TMPro
         {
             isFocused = false;
         }
+
+        /// <summary>Redraws the field's text; nothing is drawn here.</summary>
+        public void ForceLabelUpdate()
+        {
+        }
     }
 }

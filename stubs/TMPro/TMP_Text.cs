@@ -1,4 +1,5 @@
 // Stand-in for TextMeshPro (TMPro.TMP_Text), the base of TextMeshPro labels; nothing is drawn.
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -8,5 +9,7 @@ namespace TMPro
         public virtual string text { get; set; } = string.Empty;
 
         public FontStyles fontStyle { get; set; }
+
+        public Color faceColor { get; set; } = Color.white;
     }
 }

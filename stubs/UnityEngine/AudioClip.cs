@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.AudioClip, an art or sound asset (no content here).
+// Stand-in for the Unity engine: UnityEngine.AudioClip, a sound asset (no samples here).
 namespace UnityEngine
 {
     public class AudioClip : Object

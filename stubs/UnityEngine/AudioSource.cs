@@ -8,6 +8,8 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
+        public float volume { get; set; } = 1;
+
         public void Play()
         {
             isPlaying = true;

@@ -1,19 +1,19 @@
-// Stand-in for the Unity engine: UnityEngine.CanvasRenderer, draws a UI graphic (only its alpha
+// Stand-in for the Unity engine: UnityEngine.CanvasRenderer, draws a UI graphic (only its colour
 // is kept here).
 namespace UnityEngine
 {
     public class CanvasRenderer : Component
     {
-        private float alpha = 1;
+        private Color color = Color.white;
 
-        public float GetAlpha()
+        public Color GetColor()
         {
-            return alpha;
+            return color;
         }
 
-        public void SetAlpha(float value)
+        public void SetColor(Color value)
         {
-            alpha = value;
+            color = value;
         }
     }
 }

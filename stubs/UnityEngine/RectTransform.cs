@@ -76,15 +76,6 @@ namespace UnityEngine
             sizeDelta = delta;
         }
 
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-
         internal override void CopyFrom(Transform other)
         {
             base.CopyFrom(other);

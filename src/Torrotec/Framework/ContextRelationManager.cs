@@ -1,6 +1,7 @@
 using Torrotec.Framework.Utilities;
 using System.Collections.Generic;
 using System.Linq;
+using Torrotec.Framework.Database;
 
 namespace Torrotec.Framework
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
+using Torrotec.Framework.Database;
 
 namespace Torrotec.Framework
 {

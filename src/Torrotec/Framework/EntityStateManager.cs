@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Torrotec.Framework.Utilities;
+using Torrotec.Framework.Database;
 
 namespace Torrotec.Framework
 {

@@ -227,9 +227,9 @@ namespace Torrotec.Framework
             // NonLazy constructs these command classes during install rather than on first
             // resolve.
             Container.Bind<Global>().AsSingle().NonLazy();
-            Container.Bind<User>().AsSingle().NonLazy();
+            Container.Bind<Console.Commands.User>().AsSingle().NonLazy();
             Container.Bind<Session>().AsSingle().NonLazy();
-            Container.Bind<Mission>().AsSingle().NonLazy();
+            Container.Bind<Console.Commands.Mission>().AsSingle().NonLazy();
 
             GameObject console = Container.InstantiatePrefab(ConsolePrefab);
             // ConsolePrefab must have a ConsoleController on its root; otherwise GetComponent

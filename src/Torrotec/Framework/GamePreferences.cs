@@ -6,7 +6,7 @@ using Torrotec.Framework.Database;
 namespace Torrotec.Framework
 {
     [Migrate(MigrationType.MergePreferOld)]
-    [Torrotec.Framework.Database.Table("GamePreferences")]
+    [Torrotec.Framework.Table("GamePreferences")]
     public class GamePreferences
     {
         [PrimaryKey]

@@ -11,6 +11,6 @@ namespace Torrotec.Framework
     {
         public GamePreferencesContext(Torrotec.Framework.Database.IConnection connection) : base(connection) { }
 
-        public Torrotec.Framework.Database.DbSet<GamePreferences> GamePreferences { get; set; }
+        public Torrotec.Framework.DbSet<GamePreferences> GamePreferences { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Torrotec.Framework.Database;
 namespace Torrotec.Framework
 {
     /// <summary>

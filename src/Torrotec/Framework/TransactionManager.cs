@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using Torrotec.Framework.Database;
 
 namespace Torrotec.Framework
 {
@@ -132,7 +133,7 @@ namespace Torrotec.Framework
                 // The accessor calls the closed generic method on this binder with the entity as
                 // its argument.
                 var accessor = MethodInfoHelper.GetAccessor(method);
-                accessor(bin, entry.Entity);
+                accessor.Invoke(bin, entry.Entity);
             }
         }
 
@@ -158,7 +159,7 @@ namespace Torrotec.Framework
                 }
 
                 var accessor = MethodInfoHelper.GetAccessor(method);
-                accessor(box, entry.Entity);
+                accessor.Invoke(box, entry.Entity);
             }
         }
     }

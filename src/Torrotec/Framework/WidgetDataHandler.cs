@@ -1,3 +1,5 @@
+using System;
+using Torrotec.Framework.JWT;
 using Torrotec.Framework.Utilities;
 using Zenject;
 
@@ -32,6 +34,20 @@ namespace Torrotec.Framework
             {
                 return requestParameters.GetValue("widgetInputData");
             }
+        }
+
+        /// <summary>
+        /// True with the mission's id when the widget data names a mission to play.
+        /// </summary>
+        public bool IsSingleMissionGame(out Guid missionId)
+        {
+            missionId = Guid.Empty;
+            if (!HasWidgetData)
+            {
+                return false;
+            }
+            var mission = JsonWebToken.Decode(WidgetData, string.Empty, false).JsonDeserialize<API.WidgetInputDTO>().Data.Mission;
+            return mission != null && !string.IsNullOrEmpty(mission.id) && Guid.TryParse(mission.id, out missionId);
         }
     }
 }

@@ -11,6 +11,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 delta { get; set; }
 
-        public GameObject pointerDrag { get; set; }
+        public Camera pressEventCamera { get; set; }
     }
 }

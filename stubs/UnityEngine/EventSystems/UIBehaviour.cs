@@ -7,5 +7,9 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
+
+        protected virtual void OnDestroy()
+        {
+        }
     }
 }

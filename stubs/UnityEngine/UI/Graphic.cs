@@ -14,5 +14,10 @@ namespace UnityEngine.UI
         {
             get { return transform as RectTransform; }
         }
+
+        /// <summary>Marks the graphic for redrawing; nothing is drawn here.</summary>
+        public void SetAllDirty()
+        {
+        }
     }
 }

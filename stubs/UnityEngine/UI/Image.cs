@@ -3,6 +3,25 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
+        public Type type { get; set; }
+
+        /// <summary>Sizes the image's rectangle to its sprite's.</summary>
+        public void SetNativeSize()
+        {
+            if (sprite != null && rectTransform != null)
+            {
+                rectTransform.sizeDelta = sprite.rect.size;
+            }
+        }
+
         public Sprite sprite { get; set; }
 
         public float fillAmount { get; set; } = 1;

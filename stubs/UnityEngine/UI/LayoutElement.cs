@@ -5,10 +5,6 @@ namespace UnityEngine.UI
 {
     public class LayoutElement : UIBehaviour
     {
-        public float preferredHeight { get; set; } = -1;
-
-        public float preferredWidth { get; set; } = -1;
-
-        public bool ignoreLayout { get; set; }
+        public float minWidth { get; set; } = -1;
     }
 }

@@ -8,5 +8,9 @@ namespace UnityEngine.UI
         public RectTransform content { get; set; }
 
         public float verticalNormalizedPosition { get; set; } = 1;
+
+        public float horizontalNormalizedPosition { get; set; }
+
+        public float scrollSensitivity { get; set; } = 1;
     }
 }

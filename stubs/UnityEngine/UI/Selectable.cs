@@ -7,7 +7,16 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
+        private Image targetImage;
+
         public bool interactable { get; set; } = true;
+
+        /// <summary>The image the selectable tints; by default the Image on its object.</summary>
+        public Image image
+        {
+            get { return targetImage != null ? targetImage : GetComponent<Image>(); }
+            set { targetImage = value; }
+        }
 
         public bool IsInteractable()
         {

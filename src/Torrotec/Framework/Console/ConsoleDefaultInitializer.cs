@@ -11,7 +11,7 @@ namespace Torrotec.Framework.Console
         /// this component.
         /// </summary>
         [Inject]
-        public void MonoConstructor(CommandService commandService, Global global, User user, Session session, Mission mission)
+        public void MonoConstructor(CommandService commandService, Global global, Commands.User user, Session session, Commands.Mission mission)
         {
             commandService.AddCommandClass(global);
             commandService.AddCommandClass(user);

@@ -24,7 +24,7 @@ namespace Torrotec.Framework.Controllers
         {
             // Acts only while the loader is idle, so these unloads are not queued onto an
             // operation already running.
-            if (!this.userService.IsPlayerActive && sceneControl.Loader.State == SceneOperationState.Idle)
+            if (!this.userService.IsPlayerActive && sceneControl.Loader.State == SceneLoaderState.Idle)
             {
                 this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.MainMenuScene);
                 this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.MissionSelectionScene);

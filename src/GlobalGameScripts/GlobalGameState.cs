@@ -1,0 +1,14 @@
+namespace GlobalGameScripts
+{
+    /// <summary>
+    /// The stages a mini-game runs through: countdown, game, then score or failed, then info.
+    /// </summary>
+    public enum GlobalGameState
+    {
+        Countdown,
+        Game,
+        Score,
+        Failed,
+        Info
+    }
+}

@@ -1,0 +1,12 @@
+namespace Torrotec.Framework
+{
+    /// <summary>
+    /// Loads and saves the game preferences.
+    /// </summary>
+    public interface IGamePreferenceService
+    {
+        GamePreferences GetGamePreferences();
+
+        void UpdateGamePreferences();
+    }
+}

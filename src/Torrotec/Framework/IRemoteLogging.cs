@@ -1,0 +1,9 @@
+namespace Torrotec.Framework
+{
+    /// <summary>
+    /// Marks the component that reports game performance remotely.
+    /// </summary>
+    public interface IRemoteLogging
+    {
+    }
+}

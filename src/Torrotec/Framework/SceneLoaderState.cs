@@ -1,0 +1,14 @@
+namespace Torrotec.Framework
+{
+    /// <summary>
+    /// The stage of a SceneLoader run.
+    /// </summary>
+    public enum SceneLoaderState
+    {
+        Idle,
+        LoadingLoadScene,
+        WaitingForNextOperation,
+        ProcessingOperation,
+        ActivatingScenes
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torrotec.Framework.Utilities
+{
+    /// <summary>
+    /// Raised when a Timer runs out.
+    /// </summary>
+    public delegate void TimerDepleted();
+}
