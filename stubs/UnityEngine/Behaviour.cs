@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Behaviour : Component
     {
-        private bool enabledValue = true;
+        internal bool enabledValue = true;
 
         public bool enabled
         {

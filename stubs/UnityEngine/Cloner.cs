@@ -91,6 +91,10 @@ namespace UnityEngine
             {
                 field.SetValue(to, Copy(field.GetValue(from), map));
             }
+            if (from is Behaviour behaviour)
+            {
+                ((Behaviour)to).enabledValue = behaviour.enabledValue;
+            }
         }
 
         private static IEnumerable<FieldInfo> Fields(Type type)

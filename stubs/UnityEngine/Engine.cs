@@ -37,6 +37,22 @@ namespace UnityEngine
             return prefab;
         }
 
+        /// <summary>Sets a serialized field (public or [SerializeField], of the object's class or a
+        /// base class) as a scene or prefab file does; returns the object.</summary>
+        public static T Serialize<T>(T target, string field, object value) where T : Object
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, InstanceMembers | BindingFlags.DeclaredOnly);
+                if (info != null && (info.IsPublic || info.IsDefined(typeof(SerializeField))))
+                {
+                    info.SetValue(target, value);
+                    return target;
+                }
+            }
+            throw new ArgumentException("No serialized field '" + field + "' in " + target.GetType().Name);
+        }
+
         /// <summary>Runs one frame of the given length in seconds.</summary>
         public static void Step(float deltaTime = 1f / 60)
         {
