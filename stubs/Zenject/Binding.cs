@@ -12,6 +12,7 @@ namespace Zenject
         public object Instance;
         public bool HasInstance;
         public bool OnNewGameObject;
+        public bool InHierarchy;
         public UnityEngine.Object Prefab;
         public bool Single;
         public object[] Arguments = new object[0];

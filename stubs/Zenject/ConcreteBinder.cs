@@ -35,6 +35,13 @@ namespace Zenject
             return this;
         }
 
+        /// <summary>The value is the first such component in the container's scene.</summary>
+        public ConcreteBinder FromComponentInHierarchy()
+        {
+            binding.InHierarchy = true;
+            return this;
+        }
+
         public ConcreteBinder AsSingle()
         {
             binding.Single = true;

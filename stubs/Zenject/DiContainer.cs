@@ -20,6 +20,7 @@ namespace Zenject
         private readonly Dictionary<Type, object> singletons = new Dictionary<Type, object>();
         private readonly Dictionary<Binding, object> instances = new Dictionary<Binding, object>();
         private List<Binding> pendingNonLazy;
+        internal UnityEngine.SceneManagement.Scene scene;
 
         public DiContainer(DiContainer parent = null)
         {
@@ -158,7 +159,8 @@ namespace Zenject
                 instances[binding] = existing;
                 return existing;
             }
-            var value = binding.OnNewGameObject ? NewComponent(binding.Concrete) : Instantiate(binding.Concrete, binding.Arguments);
+            var value = binding.InHierarchy ? scene.GetRootGameObjects().Select(g => g.GetComponentInChildren(binding.Concrete, true)).First(c => c != null)
+                : binding.OnNewGameObject ? NewComponent(binding.Concrete) : Instantiate(binding.Concrete, binding.Arguments);
             if (binding.Single)
             {
                 instances[binding] = value;

@@ -27,6 +27,7 @@ namespace Zenject
         {
             var parent = ZenjectSceneLoader.TakeParent(gameObject.scene.name) ?? (project != null ? project.Container : null);
             Container = new DiContainer(parent);
+            Container.scene = gameObject.scene;
             if (parent == null)
             {
                 project = this;

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement.SceneManager. A scene is what its
 // builder in Engine.Scenes creates (an unknown name loads empty). LoadScene finishes at the start
 // of the next frame; LoadSceneAsync's progress climbs to 0.9 over two frames, then it finishes on a
-// later frame once allowSceneActivation is set. Unloading a scene destroys its objects.
+// later frame once allowSceneActivation is set. Objects made while a scene loads, its objects'
+// Awake included, belong to it; unloading a scene destroys its objects.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -115,21 +116,21 @@ namespace UnityEngine.SceneManagement
             {
                 active = data;
             }
-            Engine.DeferAwakes(() =>
+            loading = data;
+            try
             {
-                loading = data;
-                try
+                Engine.DeferAwakes(() =>
                 {
                     if (Engine.Scenes.TryGetValue(sceneName, out var build))
                     {
                         build();
                     }
-                }
-                finally
-                {
-                    loading = null;
-                }
-            });
+                });
+            }
+            finally
+            {
+                loading = null;
+            }
             data.isLoaded = true;
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
