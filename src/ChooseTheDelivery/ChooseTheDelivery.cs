@@ -21,6 +21,8 @@ namespace ChooseTheDelivery
     {
         public GameController(GlobalGameScripts.IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
         {
+            commandService.AddCommandClass(gameCommand);
+            globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
             
         }
     }

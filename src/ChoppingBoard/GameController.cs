@@ -11,6 +11,8 @@ namespace ChoppingBoard
         /// </summary>
         public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
         {
+            commandService.AddCommandClass(gameCommand);
+            globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
         }
     }
 }

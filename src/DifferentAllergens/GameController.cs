@@ -10,6 +10,8 @@ namespace DifferentAllergens
 
         public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
         {
+            commandService.AddCommandClass(gameCommand);
+            globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
             // Finds only DishGroup objects active in loaded scenes when the container builds this.
             dishGroups = Object.FindObjectsOfType<DishGroup>();
 

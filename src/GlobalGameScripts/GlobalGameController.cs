@@ -185,6 +185,10 @@ namespace GlobalGameScripts
 
         public void EndScenario(bool correctly)
         {
+            // A scenario ends once: a later call (a last item that also fails, input after the
+            // end) is ignored.
+            if (GlobalGameState > GlobalGameState.Game) return;
+
             feedbackSounds.PlaySound(correctly? feedbackSounds.GameOverPositive : feedbackSounds.GameOverNegative);
             // Console commands are removed once the scenario is over.
             commandService.RemoveCommandClass(globalGameCommand);

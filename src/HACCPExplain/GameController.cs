@@ -24,6 +24,8 @@ namespace HACCPExplain
 
         public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand, GameFeedback.FeedbackSounds feedbackSounds)
         {
+            commandService.AddCommandClass(gameCommand);
+            globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
             this.globalGameController = globalGameController;
             this.feedbackSounds = feedbackSounds;
             Start();

@@ -21,6 +21,8 @@ namespace HandlingStorage
   {
     public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
     {
+      commandService.AddCommandClass(gameCommand);
+      globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
     }
   }
 }

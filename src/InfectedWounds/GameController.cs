@@ -10,6 +10,8 @@ namespace InfectedWounds
 
     public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
     {
+      commandService.AddCommandClass(gameCommand);
+      globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
 
     }
   }

@@ -16,6 +16,8 @@ namespace KeepTheWorkingAreaClean
 
     public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
     {
+      commandService.AddCommandClass(gameCommand);
+      globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
       this.globalGameController = globalGameController;
       items = GameObject.FindObjectsOfType<Item>();
       foreach (var item in items)

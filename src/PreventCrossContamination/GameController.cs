@@ -15,6 +15,8 @@ namespace PreventCrossContamination
         /// </summary>
         public GameController(GlobalGameScripts.IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
         {
+            commandService.AddCommandClass(gameCommand);
+            globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
             this.globalGameController = globalGameController;
             globalGameController.GlobalGameStateEvent += GlobalGameController_GlobalGameStateEvent;
         }

@@ -11,6 +11,7 @@ namespace Torrotec.Framework.Controllers
     public class GameMenuController : MonoBehaviour
     {
 	    IMissionService missionService;
+	    IObjectiveService objectiveService;
 	    SceneControl sceneControl;
 
 		bool unloadScene;
@@ -24,9 +25,10 @@ namespace Torrotec.Framework.Controllers
 	    public static event EventHandler OnEndMission;
 		
 		[Inject]
-	    public void MonoConstructor(IMissionService missionService, SceneControl sceneControl)
+	    public void MonoConstructor(IMissionService missionService, IObjectiveService objectiveService, SceneControl sceneControl)
 		{
 			this.missionService = missionService;
+			this.objectiveService = objectiveService;
 			this.sceneControl = sceneControl;
 	    }
 
@@ -60,6 +62,7 @@ namespace Torrotec.Framework.Controllers
 			OnEndMission = null;
 
 			// Ends the current run as aborted, then loads PreviousMission again.
+			this.objectiveService.EndObjective(MissionResult.Aborted);
 			this.missionService.EndMission(MissionResult.Aborted);
 	        this.missionService.LoadMission(this.missionService.PreviousMission.Id);
 
@@ -68,6 +71,7 @@ namespace Torrotec.Framework.Controllers
 		    SceneManager.LoadScene(this.sceneControl.Scenes.MenuBackgroundScene, LoadSceneMode.Additive);
 
 			this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.GameMenuScene);
+			this.sceneControl.Loader.EnqueueSceneForUnloading("GameFeedback");
 			// Unloading and reloading the same mission scene restarts it from its initial state.
 			this.sceneControl.Loader.EnqueueSceneForUnloading(this.missionService.PreviousMission.MainSceneName);
             this.sceneControl.Loader.EnqueueSceneForLoading(this.missionService.PreviousMission.MainSceneName);
@@ -85,6 +89,7 @@ namespace Torrotec.Framework.Controllers
 			OnRestartMission = null;
 			OnEndMission = null;
 
+			this.objectiveService.EndObjective(MissionResult.Aborted);
 			this.missionService.EndMission(MissionResult.Aborted);
 
 
@@ -95,6 +100,7 @@ namespace Torrotec.Framework.Controllers
             this.sceneControl.Loader.EnqueueSceneForLoading(this.sceneControl.Scenes.MainMenuScene);
 
             this.sceneControl.Loader.EnqueueSceneForUnloading(this.missionService.PreviousMission.MainSceneName);
+            this.sceneControl.Loader.EnqueueSceneForUnloading("GameFeedback");
             this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.GameMenuScene);
             this.sceneControl.Loader.Start(this.sceneControl.Scenes.LoadingScene, 1.5f);	    
 		}

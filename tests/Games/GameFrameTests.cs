@@ -1,0 +1,138 @@
+using System.Linq;
+using GlobalGameScripts;
+using Torrotec.Framework;
+using Torrotec.Framework.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.Games
+{
+    // The frame every mini-game runs in, played through CleaningKitchen: tap the bubbles in order.
+    public class GameFrameTests
+    {
+        private const string Kitchen = "TapGame.CleaningKitchen.1";
+
+        // The CleaningKitchen scene: the bubbles "Wash" then "Dry" to tap, on a canvas that shakes.
+        public static void BuildKitchen(SceneContext context)
+        {
+            var prefab = Engine.Prefab("Bubble", typeof(Image), typeof(Button), typeof(Bubble));
+            Engine.Serialize(prefab.GetComponent<Bubble>(), "description", MissionScene.Add<LocalizedTextMeshPro>("Text", prefab.transform));
+            prefab.GetComponent<Button>().onClick.AddListener(prefab.GetComponent<Bubble>().Pressed);
+            context.Installers.Add(MissionScene.Add<CleaningKitchen.GameInstaller>("Installer", null, ("bubblePrefab", prefab.GetComponent<Bubble>())));
+            var canvas = MissionScene.Add<CanvasShaker>("Canvas", null, ("ShakeAmount", 10f), ("DecreaseFactor", 5f), ("Speed", 100f)).transform;
+            MissionScene.Add<BubbleSpawner>("Bubbles", canvas, ("rectTransfrom", new GameObject("Area", typeof(RectTransform)).transform),
+                ("correctBubbleParameters", new[] { new Bubble.Parameters { DescriptionKey = "Wash" }, new Bubble.Parameters { DescriptionKey = "Dry" } }),
+                ("falseBubbleParameters", new Bubble.Parameters[0]), ("bubbleOrder", MissionScene.Add<BubbleOrder>("Order", canvas, ("bubbles", new SmallBubble[0]))));
+        }
+
+        private static void Tap(string key)
+        {
+            MissionScene.Click(Object.FindObjectsOfType<Bubble>().First(b => b.State.DescriptionKey == key).GetComponent<Button>());
+            Engine.Step(0);
+        }
+
+        [Fact]
+        public void AWonGameShowsItsStarsStoresTheScoreAndBringsTheMenusBack()
+        {
+            using (var scene = new MissionScene())
+            {
+                scene.Start(Kitchen, BuildKitchen);
+                scene.Play();
+                scene.Seconds(7.75f);
+                Tap("Dry");
+                Assert.Equal(36.25f, scene.Game.RemainingTime);
+                scene.Seconds(0.25f);
+                Assert.NotEqual(Vector3.zero, Object.FindObjectOfType<CanvasShaker>().transform.localPosition);
+                var text = scene.Texts.GetComponentInChildren<LocalizedTextMeshPro>();
+                Assert.Equal(("Dry", Color.red), (text.Key, text.faceColor));
+                Assert.Contains("Warning: AudioClip not found.", scene.Logs);
+
+                Tap("Wash");
+                Tap("Dry");
+                scene.Seconds(2);
+                Assert.Equal("800", scene.Score.text);
+                Assert.Equal(new[] { false, true, false }, scene.Stars.Select(s => s.activeSelf));
+                scene.Continue();
+
+                Assert.Equal(800, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                Assert.Equal(new[] { MissionResult.Completed }, scene.Results());
+                Assert.True(scene.Run.IsLoaded(scene.Run.Scenes.MainMenuScene));
+                Assert.False(scene.Run.IsLoaded(scene.Mission.MainSceneName) || scene.Run.IsLoaded("GameFeedback"));
+            }
+        }
+
+        [Fact]
+        public void RunningOutOfTimeFailsTheGameAndLaterTapsChangeNothing()
+        {
+            using (var scene = new MissionScene())
+            {
+                scene.Resolve<IGamePreferenceService>().GetGamePreferences().SetBool("SoundEffects", false);
+                scene.Start(Kitchen, BuildKitchen);
+                scene.Play();
+                scene.Seconds(35);
+                Assert.Equal((10f, Color.red), (scene.Clock.value, scene.ClockBar.color));
+                scene.Seconds(10);
+                Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
+
+                Tap("Wash");
+                Tap("Dry");
+                Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
+                Assert.DoesNotContain("Warning: AudioClip not found.", scene.Logs);
+                scene.Continue();
+
+                Assert.Equal(new[] { MissionResult.Failed }, scene.Results());
+                Assert.Null(scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User));
+            }
+        }
+
+        [Fact]
+        public void PauseMenuContinuesRestartsOrEndsAndTheMissionStartsAgain()
+        {
+            using (var scene = new MissionScene())
+            {
+                scene.Start(Kitchen, BuildKitchen);
+                scene.Play();
+                scene.Pause("Continue");
+                Assert.Equal(GlobalGameState.Game, scene.Game.GlobalGameState);
+                scene.Pause("Restart");
+                Assert.Equal(GlobalGameState.Countdown, scene.Game.GlobalGameState);
+
+                var ended = 0;
+                GameMenuController.OnEndMission += (s, e) => ended++;
+                scene.Pause("End");
+                Assert.Equal(1, ended);
+                Assert.Equal(new[] { MissionResult.Aborted, MissionResult.Aborted }, scene.Results());
+                Assert.True(scene.Run.IsLoaded(scene.Run.Scenes.MissionSelectionScene));
+
+                scene.Start(Kitchen, BuildKitchen);
+                scene.Play();
+                Assert.Equal(GlobalGameState.Game, scene.Game.GlobalGameState);
+            }
+        }
+
+        [Fact]
+        public void ConsoleCommandsSteerTheRunningGameUntilItEnds()
+        {
+            using (var scene = new MissionScene())
+            {
+                scene.Start(Kitchen, BuildKitchen);
+                var run = scene.Run;
+                Assert.Equal("Yo", run.Type("GameCommand.Yo"));
+                Assert.Equal("Difficulty was 0, is now 2", run.Type("GlobalGameCommand.SetDifficulty 2"));
+                Assert.Equal("Time is stopped at 45.00 seconds", run.Type("GlobalGameCommand.ToggleTime"));
+                Assert.Equal("Set starting time of the scneario to 20.00 seconds", run.Type("GlobalGameCommand.IncreaseStartingTime 20"));
+                scene.Play();
+                Tap("Dry");
+                Assert.Equal("Added 1.00 seconds to the scanario", run.Type("GlobalGameCommand.AddTime 5"));
+                Assert.Equal("Difficulty can only be set during the countdown!", run.Type("GlobalGameCommand.SetDifficulty 1"));
+                Assert.Equal("Scenario ended at 20.00 seconds", run.Type("GlobalGameCommand.EndScenario true"));
+
+                Assert.Equal(GlobalGameState.Score, scene.Game.GlobalGameState);
+                Assert.Equal("Command not found.", run.Type("GameCommand.Yo"));
+                Assert.Equal("Command not found.", run.Type("GlobalGameCommand.ToggleTime"));
+            }
+        }
+    }
+}
