@@ -137,6 +137,11 @@ namespace GlobalGameScripts
         private void BubbleClicked(Bubble bubble)
         {
             bubbles.Remove(bubble);
+            // Once every step is tapped, a leftover bubble only disappears.
+            if (index == correctBubbleParameters.Length)
+            {
+                return;
+            }
 
             // This is a reference comparison, and the correct list order is the required tap
             // order. A repeat of the next expected parameters counts as correct, while a repeat of
