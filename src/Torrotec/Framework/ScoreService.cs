@@ -50,8 +50,8 @@ namespace Torrotec.Framework
     }
 
     /// <summary>
-    /// Scores come from stored mission sessions with a Success result. Sessions without a player
-    /// session are skipped.
+    /// Scores come from stored mission sessions with a Success (= Completed) result. Sessions
+    /// without a player session are skipped.
     /// </summary>
     public class ScoreService : IScoreService
     {

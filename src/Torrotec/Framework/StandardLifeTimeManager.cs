@@ -92,13 +92,13 @@ namespace Torrotec.Framework
         // Close any sessions left active from last time the client was runned
         private void CloseAllSessions()
         {
-            // Sessions still marked Standard at startup were never ended. They are marked Abnormal
+            // Sessions still open (None) at startup were never ended. They are marked Abnormal
             // and given an end time, and one save covers all four types, skipped when nothing
             // matched.
             bool needsSaveChanges = false;
 
             var availableAppSessions = sessionContext.ApplicationSessions
-                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.Standard);
+                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.None);
 
             foreach (ApplicationSession applicationSession in availableAppSessions)
             {
@@ -128,7 +128,7 @@ namespace Torrotec.Framework
             }
 
             var availablePlayerSessions = sessionContext.PlayerSessions
-                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.Standard);
+                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.None);
 
             // Same end-time rule as for application sessions.
             foreach (PlayerSession playerSession in availablePlayerSessions)
@@ -146,7 +146,7 @@ namespace Torrotec.Framework
             }
 
             var availableMissionSessions = sessionContext.MissionSessions
-                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.Standard);
+                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.None);
 
             foreach (MissionSession missionSession in availableMissionSessions)
             {
@@ -163,7 +163,7 @@ namespace Torrotec.Framework
             }
 
             var availableObjectiveSessions = sessionContext.ObjectiveSessions
-                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.Standard);
+                .SelectWhere("WHERE SessionEndType == ?", SessionEndType.None);
 
             foreach (ObjectiveSession objectiveSession in availableObjectiveSessions)
             {
@@ -195,7 +195,7 @@ namespace Torrotec.Framework
 
         /// <summary>
         /// Ends each active session as StandardOnQuit, in application, player, mission, objective
-        /// order, so the startup query for Standard does not match them next time.
+        /// order, so the startup query for open (None) sessions does not match them next time.
         /// </summary>
         private void EndActiveSessionsOnQuit()
         {

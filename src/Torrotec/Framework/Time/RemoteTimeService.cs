@@ -6,8 +6,8 @@ using Zenject;
 namespace Torrotec.Framework.Time
 {
     /// <summary>
-    /// Estimates server time by averaging several server replies. It then advances that value with
-    /// Unity's unscaledTime, which ignores timeScale.
+    /// Estimates server time by averaging several server replies. It then advances that value by
+    /// the unscaledTime passed since the reference point, which ignores timeScale.
     /// </summary>
     public class RemoteTimeService : ITimeService
     {
@@ -54,11 +54,11 @@ namespace Torrotec.Framework.Time
             if (format == TimeFormat.Local)
             {
                 // syncedDateTime is marked Utc, so ToLocalTime converts it to the device's zone.
-                return (syncedDateTime + TimeSpan.FromSeconds(UnityEngine.Time.unscaledTime)).ToLocalTime();
+                return (syncedDateTime + TimeSpan.FromSeconds(UnityEngine.Time.unscaledTime) - timeSinceUnityStartToRequestStart).ToLocalTime();
             }
             else
             {
-                return syncedDateTime + TimeSpan.FromSeconds(UnityEngine.Time.unscaledTime);
+                return syncedDateTime + TimeSpan.FromSeconds(UnityEngine.Time.unscaledTime) - timeSinceUnityStartToRequestStart;
             }
         }
 
@@ -125,8 +125,9 @@ namespace Torrotec.Framework.Time
             long finalTicks;
             if (fetchedDateTimes.Count == 0)
             {
-                // With no samples, device UTC is used and IsLocalTime stays true.
-                finalTicks = DateTime.UtcNow.Ticks;
+                // With no samples, the device clock is used, in local ticks and shifted back to the
+                // reference point as the samples are, and IsLocalTime stays true.
+                finalTicks = (DateTime.Now - (TimeSpan.FromSeconds(UnityEngine.Time.unscaledTime) - timeSinceUnityStartToRequestStart)).Ticks;
             }
             else
             {
