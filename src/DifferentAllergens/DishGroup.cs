@@ -1,5 +1,6 @@
 using GlobalGameScripts;
 using System;
+using System.Linq;
 using UnityEngine;
 using Zenject;
 
@@ -14,6 +15,10 @@ namespace DifferentAllergens
 
         [Inject]
         private IGlobalGameController globalGameController;
+        [Inject]
+        private GameController gameController;
+
+        public bool Correct { get { return dishes.All(d => d.Correct); } }
 
         void Start()
         {
@@ -30,6 +35,15 @@ namespace DifferentAllergens
 
         private void Dish_pressedEvent(Dish dish)
         {
+            // A tapped dish without allergens fails the round; a right tap may complete it.
+            if (!dish.Correct)
+            {
+                globalGameController.EndScenario(false);
+            }
+            else
+            {
+                gameController.DishSelected();
+            }
         }
     }
 }

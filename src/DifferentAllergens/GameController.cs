@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using GlobalGameScripts;
 using Torrotec.Framework.Console;
@@ -7,6 +8,7 @@ namespace DifferentAllergens
     public class GameController
     {
         private DishGroup[] dishGroups;
+        private IGlobalGameController globalGameController;
 
         public GameController(IGlobalGameController globalGameController, CommandService commandService, GameCommand gameCommand)
         {
@@ -14,13 +16,16 @@ namespace DifferentAllergens
             globalGameController.EndScenarioEvent += correctly => commandService.RemoveCommandClass(gameCommand);
             // Finds only DishGroup objects active in loaded scenes when the container builds this.
             dishGroups = Object.FindObjectsOfType<DishGroup>();
-
-
+            this.globalGameController = globalGameController;
         }
 
         public void DishSelected()
         {
-            
+            // The round is won once every dish of every group is right.
+            if (dishGroups.All(g => g.Correct))
+            {
+                globalGameController.EndScenario(true);
+            }
         }
     }
 }

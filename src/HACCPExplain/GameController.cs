@@ -51,6 +51,8 @@ namespace HACCPExplain
 
         public void CheckIfCorrect(string key)
         {
+            // A click after the scenario ended (the seventh right pick, or a wrong one) is ignored.
+            if (globalGameController.GlobalGameState > GlobalGameState.Game) return;
             // Any wrong pick ends the scenario at once as a failure.
             if (translationsKeys[CurrentStep] != key)
             {

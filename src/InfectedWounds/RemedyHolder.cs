@@ -64,7 +64,9 @@ namespace InfectedWounds
       //Order randomly
       remedies = remedies.OrderBy(a => Guid.NewGuid()).ToArray();
 
+      // counter walks the points, decoy the shuffled remedies.
       var counter = 0;
+      var decoy = 0;
       foreach (var point in points)
       {
         // Point 0 is reserved for the correct remedy. Points at or past amountRemedies get no
@@ -76,9 +78,10 @@ namespace InfectedWounds
         }
         // The correct remedy already has point 0, so the next remedy in the array takes this
         // point.
-        if (remedies[counter].Type == type)
-          counter++;
-        remedies[counter].SetRemedyPoint(point.localPosition);
+        if (remedies[decoy].Type == type)
+          decoy++;
+        remedies[decoy].SetRemedyPoint(point.localPosition);
+        decoy++;
         counter++;
       }
     }
