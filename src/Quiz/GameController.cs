@@ -140,8 +140,8 @@ namespace Quiz
 
         public void AddTime(float amount)
         {
-            // The result is never below StartTime.
-            RemainingTime = RemainingTime + amount >= StartTime ?
+            // The result is never above StartTime.
+            RemainingTime = RemainingTime + amount <= StartTime ?
                 RemainingTime + amount : StartTime;
         }
 
@@ -182,6 +182,10 @@ namespace Quiz
 
         public void EndScenario(bool correctly)
         {
+            // A scenario ends once: a later call (the last question's transition ending after the
+            // console ended the scenario) is ignored.
+            if (GlobalGameState > GlobalGameState.Game) return;
+
             // The argument is overwritten: passing needs at least 60% credit, e.g. 6 of 10
             // questions.
             correctly = amountCorrect >= questions.Count * .6f;

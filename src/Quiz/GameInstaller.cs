@@ -10,7 +10,7 @@ namespace Quiz
             // NonLazy makes the controller's constructor run when the container is built. That
             // constructor starts the mission and loads the feedback scene.
             Container.Bind<IGlobalGameController>().To<GameController>().AsSingle().NonLazy();
-            Container.Bind<QuestionDataPersistence>().NonLazy();
+            Container.Bind<QuestionDataPersistence>().AsSingle().NonLazy();
 
             Container.Bind<GlobalGameCommand>().AsSingle();
             Container.Bind<GameCommand>().AsSingle();
