@@ -131,6 +131,8 @@ namespace ApiServer
             var response = context.Response;
             response.StatusCode = status;
             response.ContentType = "application/vnd.api+json";
+            // No kept-alive connections: after Stop one could still take a request and answer it empty.
+            response.KeepAlive = false;
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();

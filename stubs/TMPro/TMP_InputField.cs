@@ -34,11 +34,12 @@ namespace TMPro
             get { return current; }
             set
             {
-                var text = value ?? string.Empty;
-                if (current != text)
+                // As in TextMeshPro, null is compared before it becomes empty: null set on an empty
+                // field raises onValueChanged("").
+                if (current != value)
                 {
-                    current = text;
-                    onValueChanged.Invoke(text);
+                    current = value ?? string.Empty;
+                    onValueChanged.Invoke(current);
                 }
             }
         }

@@ -134,7 +134,7 @@ namespace Torrotec.Framework.Models.Login
 
             }).Catch((e) => {
 
-                if(e is NoConnectivityException)
+                if(e is NoConnectivityException || e is ServerErrorException)
                 {
                     var user = authenticationService.LocalAuthentication(Email, Password);
                     if(user != null)
