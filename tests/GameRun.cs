@@ -20,6 +20,8 @@ namespace Game.Tests
         public GameRun(string folder = null)
         {
             Engine.Reset();
+            // A run draws the same random numbers each time, so a test plays the same game.
+            UnityEngine.Random.InitState(1);
             Application.persistentDataPath = folder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
             Server.Start(0);
             var production = Player.Settings<FrameworkConfiguration>("production");

@@ -101,7 +101,8 @@ namespace Game.Tests.Games
             {
                 scene.Start(Cleaning, Build);
                 var bucket = buckets[0];
-                Set(buckets[1], 0, "Blue");
+                // Red keeps the second bucket wrong, and cycling to it never passes its Green.
+                Set(buckets[1], 0, "Red");
                 var wrong = new[] { "Blue", "Blue", "Water", "60 °C" };
                 for (var difficulty = 0; difficulty < 4; difficulty++)
                 {
