@@ -8,7 +8,5 @@ namespace RSG
         IPromise Then(Action onResolved);
 
         IPromise Catch(Action<Exception> onRejected);
-
-        void Done();
     }
 }

@@ -26,21 +26,9 @@ namespace RSG
             return promise;
         }
 
-        public static IPromise Rejected(Exception error)
-        {
-            var promise = new Promise();
-            promise.Reject(error);
-            return promise;
-        }
-
         public void Resolve()
         {
             inner.Resolve(null);
-        }
-
-        public void Reject(Exception error)
-        {
-            inner.Reject(error);
         }
 
         public IPromise Then(Action onResolved)
@@ -51,11 +39,6 @@ namespace RSG
         public IPromise Catch(Action<Exception> onRejected)
         {
             return new Promise(inner.Catch(onRejected));
-        }
-
-        public void Done()
-        {
-            inner.Done();
         }
 
         internal static void ReportUnhandled(Exception error)

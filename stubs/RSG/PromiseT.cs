@@ -13,13 +13,6 @@ namespace RSG
         private Exception error;
         private List<Action> waiting = new List<Action>();
 
-        public static IPromise<T> Resolved(T value)
-        {
-            var promise = new Promise<T>();
-            promise.Resolve(value);
-            return promise;
-        }
-
         public static IPromise<T> Rejected(Exception error)
         {
             var promise = new Promise<T>();

@@ -4,7 +4,6 @@ namespace TMPro
     public enum FontStyles
     {
         Normal = 0,
-        Bold = 1,
         Italic = 2
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.AsyncOperation, a scene load or unload that finishes
 // on a later frame (see SceneManager).
-using System;
-
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
@@ -19,13 +17,10 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed;
-
         internal void Finish()
         {
             progress = 1;
             isDone = true;
-            completed?.Invoke(this);
         }
 
         internal static AsyncOperation Completed()

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        public int sortingOrder { get; set; }
-
         public static void ForceUpdateCanvases()
         {
         }

@@ -50,8 +50,6 @@ namespace UnityEngine
             var clone = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             clone.isAsset = true;
             clone.activeSelfValue = source.activeSelfValue;
-            clone.tag = source.tag;
-            clone.layer = source.layer;
             map[source] = clone;
             map[source.transform] = clone.transform;
             foreach (var component in source.components.Skip(1).Where(c => !c.destroyed))

@@ -11,19 +11,9 @@ namespace UnityEngine
             Write(message, LogType.Log, Environment.StackTrace);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Write(message, LogType.Warning, Environment.StackTrace);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -31,19 +21,9 @@ namespace UnityEngine
             Write(message, LogType.Error, Environment.StackTrace);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? string.Empty);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         private static void Write(object message, LogType type, string stackTrace)

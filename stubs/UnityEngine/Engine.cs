@@ -95,7 +95,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs frames until the condition holds; false if it did not within the limit.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 10000, float deltaTime = 1f / 60)
+        public static bool RunUntil(Func<bool> condition, int maxFrames, float deltaTime = 1f / 60)
         {
             for (var i = 0; i < maxFrames; i++)
             {

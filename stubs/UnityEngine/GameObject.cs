@@ -40,15 +40,6 @@ namespace UnityEngine
             get { return (Transform)components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
         public bool activeSelf
         {
             get { return activeSelfValue; }
@@ -82,11 +73,6 @@ namespace UnityEngine
             }
             activeSelfValue = value;
             Engine.Refresh(this);
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
         }
 
         internal void Attach(Component component)
@@ -159,12 +145,12 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
@@ -174,12 +160,7 @@ namespace UnityEngine
             return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var found = new List<Component>();
             Collect(this, type, includeInactive, found);

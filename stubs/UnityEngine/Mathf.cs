@@ -6,14 +6,6 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float Deg2Rad = (float)(Math.PI / 180);
-        public const float Rad2Deg = (float)(180 / Math.PI);
-
-        public static float Max(float a, float b)
-        {
-            return a > b ? a : b;
-        }
-
         public static int Max(int a, int b)
         {
             return a > b ? a : b;
@@ -25,11 +17,6 @@ namespace UnityEngine
         }
 
         public static float Min(float a, float b)
-        {
-            return a < b ? a : b;
-        }
-
-        public static int Min(int a, int b)
         {
             return a < b ? a : b;
         }

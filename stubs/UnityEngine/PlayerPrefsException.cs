@@ -6,8 +6,5 @@ namespace UnityEngine
 {
     public class PlayerPrefsException : Exception
     {
-        public PlayerPrefsException(string error) : base(error)
-        {
-        }
     }
 }

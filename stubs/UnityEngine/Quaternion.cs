@@ -23,42 +23,6 @@ namespace UnityEngine
             get { return new Quaternion(0, 0, 0, 1); }
         }
 
-        /// <summary>Rotation by z, then x, then y degrees, as the engine composes Euler angles.</summary>
-        public static Quaternion Euler(Vector3 euler)
-        {
-            return AngleAxis(euler.y, Vector3.up) * AngleAxis(euler.x, Vector3.right) * AngleAxis(euler.z, Vector3.forward);
-        }
-
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            return Euler(new Vector3(x, y, z));
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            var half = angle * Mathf.Deg2Rad / 2;
-            var n = axis.normalized * (float)Math.Sin(half);
-            return new Quaternion(n.x, n.y, n.z, (float)Math.Cos(half));
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                var sinX = 2 * (w * x - y * z);
-                var ex = Math.Abs(sinX) >= 1 ? Math.PI / 2 * Math.Sign(sinX) : Math.Asin(sinX);
-                var ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-                var ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
-            }
-        }
-
-        private static float Degrees(double radians)
-        {
-            var degrees = (float)(radians * Mathf.Rad2Deg) % 360;
-            return degrees < 0 ? degrees + 360 : degrees;
-        }
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var f = forward.normalized;
@@ -82,11 +46,6 @@ namespace UnityEngine
             }
             var t = (float)Math.Sqrt(1 + f.z - r.x - u.y) * 2;
             return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, t / 4, (r.y - u.x) / t);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
         }
 
         public static Quaternion Inverse(Quaternion q)

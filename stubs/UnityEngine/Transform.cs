@@ -46,18 +46,6 @@ namespace UnityEngine
             set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
@@ -83,16 +71,6 @@ namespace UnityEngine
         private static float Divide(float value, float by)
         {
             return by == 0 ? 0 : value / by;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            localPosition += translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
         }
 
         public void SetParent(Transform newParent)
@@ -138,11 +116,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentValue != null)
@@ -152,34 +125,9 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var child in children.ToList())
-            {
-                child.SetParent(null);
-            }
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t.parentValue)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         /// <summary>Finds a child by name, or by a path of names separated by '/'.</summary>

@@ -14,13 +14,10 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             download = url.StartsWith("http://") || url.StartsWith("https://")
                 ? client.GetByteArrayAsync(url)
                 : Task.Run(() => File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url));
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
@@ -30,11 +27,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !isDone; }
-        }
-
-        public string error
-        {
-            get { return download.IsFaulted ? download.Exception.GetBaseException().Message : null; }
         }
 
         public byte[] bytes

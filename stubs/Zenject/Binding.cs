@@ -1,4 +1,4 @@
-// Stand-in for Zenject: what one Bind call holds (contracts, id, how to make the value, scope).
+// Stand-in for Zenject: what one Bind call holds (contracts, how to make the value, scope).
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace Zenject
     internal sealed class Binding
     {
         public readonly List<Type> Contracts = new List<Type>();
-        public object Id;
         public Type Concrete;
         public object Instance;
         public bool HasInstance;

@@ -1,5 +1,5 @@
 // Stand-in for Zenject: the chain after Bind (To, FromInstance, FromGameObject, AsSingle,
-// AsTransient, WithArguments, WithId, NonLazy).
+// WithArguments, NonLazy).
 using System;
 
 namespace Zenject
@@ -48,21 +48,9 @@ namespace Zenject
             return this;
         }
 
-        public ConcreteBinder AsTransient()
-        {
-            binding.Single = false;
-            return this;
-        }
-
         public ConcreteBinder WithArguments(params object[] arguments)
         {
             binding.Arguments = arguments;
-            return this;
-        }
-
-        public ConcreteBinder WithId(object id)
-        {
-            binding.Id = id;
             return this;
         }
 

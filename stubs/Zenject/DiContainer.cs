@@ -22,7 +22,7 @@ namespace Zenject
         private List<Binding> pendingNonLazy;
         internal UnityEngine.SceneManagement.Scene scene;
 
-        public DiContainer(DiContainer parent = null)
+        public DiContainer(DiContainer parent)
         {
             this.parent = parent;
         }
@@ -106,7 +106,7 @@ namespace Zenject
 
         private Binding Find(Type contract, object id)
         {
-            var binding = bindings.LastOrDefault(b => b.Contracts.Contains(contract) && Equals(b.Id, id));
+            var binding = bindings.LastOrDefault(b => b.Contracts.Contains(contract) && id == null);
             return binding != null || parent == null ? binding : parent.Find(contract, id);
         }
 

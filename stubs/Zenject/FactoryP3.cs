@@ -1,12 +1,8 @@
-// Stand-in for Zenject (Factory<TParam1, TParam2, TParam3, TValue>): makes values with three
-// arguments to inject.
+// Stand-in for Zenject (Factory<TParam1, TParam2, TParam3, TValue>): the base of a factory of
+// values made with three arguments, which the game declares but never creates through.
 namespace Zenject
 {
     public class Factory<TParam1, TParam2, TParam3, TValue> : FactoryBase
     {
-        public TValue Create(TParam1 param1, TParam2 param2, TParam3 param3)
-        {
-            return Make<TValue>(param1, param2, param3);
-        }
     }
 }

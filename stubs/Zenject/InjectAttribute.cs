@@ -1,5 +1,5 @@
 // Stand-in for Zenject (InjectAttribute): marks a field, property, method, constructor or
-// parameter that the container fills; Id picks a binding made with WithId.
+// parameter that the container fills; with an Id, nothing fills it (no binding has an id here).
 using System;
 
 namespace Zenject

@@ -4,7 +4,6 @@ namespace Zenject
 {
     public enum LoadSceneContainerMode
     {
-        None,
         Child
     }
 }

@@ -15,7 +15,7 @@ namespace Zenject
             this.container = container;
         }
 
-        public void LoadSceneAdditive(string sceneName, LoadSceneContainerMode containerMode = LoadSceneContainerMode.None)
+        public void LoadSceneAdditive(string sceneName, LoadSceneContainerMode containerMode)
         {
             if (containerMode == LoadSceneContainerMode.Child)
             {

@@ -80,7 +80,7 @@ namespace iBoxDB.LocalServer
                 return Write(box => box.Delete(table, key));
             }
 
-            public long NewId(byte name, long step = 1)
+            public long NewId(byte name, long step)
             {
                 long id = database.NextId(name, step);
                 database.Save();

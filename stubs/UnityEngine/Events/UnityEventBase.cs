@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             listeners.Add(listener);
         }
 
-        protected void Remove(Delegate listener)
-        {
-            listeners.Remove(listener);
-        }
-
         protected IEnumerable<T> Listeners<T>()
         {
             return listeners.Cast<T>().ToList();

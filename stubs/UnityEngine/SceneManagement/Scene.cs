@@ -27,11 +27,6 @@ namespace UnityEngine.SceneManagement
             get { return data == null ? 0 : data.handle; }
         }
 
-        public bool IsValid()
-        {
-            return data != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             var self = data;

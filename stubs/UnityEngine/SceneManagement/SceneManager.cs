@@ -17,13 +17,6 @@ namespace UnityEngine.SceneManagement
 
         internal static SceneData DontDestroyScene { get; private set; } = new SceneData("DontDestroyOnLoad") { isLoaded = true };
 
-        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene(SceneForNewObject());
-        }
-
         public static Scene GetSceneByName(string name)
         {
             return new Scene(loaded.FirstOrDefault(s => s.name == name));
@@ -36,7 +29,7 @@ namespace UnityEngine.SceneManagement
             operations.Add(new KeyValuePair<AsyncOperation, LoadSceneMode>(operation, mode));
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var operation = new AsyncOperation(sceneName);
             operations.Add(new KeyValuePair<AsyncOperation, LoadSceneMode>(operation, mode));
@@ -132,7 +125,6 @@ namespace UnityEngine.SceneManagement
                 loading = null;
             }
             data.isLoaded = true;
-            sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
         internal static void Reset()
@@ -142,7 +134,6 @@ namespace UnityEngine.SceneManagement
             active = null;
             loading = null;
             DontDestroyScene = new SceneData("DontDestroyOnLoad") { isLoaded = true };
-            sceneLoaded = null;
         }
     }
 }

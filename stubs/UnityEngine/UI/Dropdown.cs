@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Dropdown, a choice among text options; setting
-// value raises onValueChanged and shows the option's text in the caption.
+// value raises onValueChanged.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -35,10 +34,6 @@ namespace UnityEngine.UI
 
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
-        public Text captionText { get; set; }
-
-        public bool IsExpanded { get; private set; }
-
         public int value
         {
             get { return current; }
@@ -48,47 +43,17 @@ namespace UnityEngine.UI
                 if (current != clamped)
                 {
                     current = clamped;
-                    RefreshShownValue();
                     onValueChanged.Invoke(clamped);
                 }
             }
         }
 
-        public void ClearOptions()
-        {
-            options.Clear();
-            current = 0;
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> texts)
-        {
-            options.AddRange(texts.Select(t => new OptionData(t)));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> data)
-        {
-            options.AddRange(data);
-            RefreshShownValue();
-        }
-
-        public void RefreshShownValue()
-        {
-            if (captionText != null)
-            {
-                captionText.text = current < options.Count ? options[current].text : string.Empty;
-            }
-        }
-
         public void Show()
         {
-            IsExpanded = true;
         }
 
         public void Hide()
         {
-            IsExpanded = false;
         }
     }
 }

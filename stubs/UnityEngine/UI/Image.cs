@@ -6,9 +6,7 @@ namespace UnityEngine.UI
         public enum Type
         {
             Simple,
-            Sliced,
-            Tiled,
-            Filled
+            Sliced
         }
 
         public Type type { get; set; }
@@ -23,7 +21,5 @@ namespace UnityEngine.UI
         }
 
         public Sprite sprite { get; set; }
-
-        public float fillAmount { get; set; } = 1;
     }
 }
