@@ -93,8 +93,7 @@ namespace Game.Tests.Games
                 Judge(false);
                 Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
                 scene.Continue();
-                Assert.Equal(new[] { MissionResult.Completed, MissionResult.Failed }, scene.Results());
-                Assert.Equal(900, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(900, MissionResult.Completed, MissionResult.Failed);
             }
         }
 

@@ -87,8 +87,7 @@ namespace Game.Tests.Games
                 Drag(Food(), Board(Colour(Food()) == "Red" ? "Green" : "Red"));
                 Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
                 scene.Continue();
-                Assert.Equal(new[] { MissionResult.Completed, MissionResult.Failed }, scene.Results());
-                Assert.Equal(900, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(900, MissionResult.Completed, MissionResult.Failed);
             }
         }
 

@@ -66,8 +66,7 @@ namespace Game.Tests.Games
                 Assert.True(GameObject.Find("Wrong") != null);
                 scene.Continue();
 
-                Assert.Equal(new[] { MissionResult.Completed, MissionResult.Failed }, scene.Results());
-                Assert.Equal(1000, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(1000, MissionResult.Completed, MissionResult.Failed);
             }
         }
     }

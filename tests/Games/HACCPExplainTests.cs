@@ -66,8 +66,7 @@ namespace Game.Tests.Games
                 Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
                 scene.Continue();
 
-                Assert.Equal(new[] { MissionResult.Completed, MissionResult.Failed }, scene.Results());
-                Assert.Equal(800, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(800, MissionResult.Completed, MissionResult.Failed);
             }
         }
     }

@@ -97,8 +97,7 @@ namespace Game.Tests.Games
                 Assert.Equal(GlobalGameState.Score, scene.Game.GlobalGameState);
                 scene.Continue();
 
-                Assert.Equal(new[] { MissionResult.Failed, MissionResult.Completed }, scene.Results());
-                Assert.Equal(883, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(883, MissionResult.Failed, MissionResult.Completed);
             }
         }
     }

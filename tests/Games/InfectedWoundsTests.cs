@@ -74,8 +74,7 @@ namespace Game.Tests.Games
                 Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
                 scene.Continue();
 
-                Assert.Equal(new[] { MissionResult.Completed, MissionResult.Failed }, scene.Results());
-                Assert.Equal(916, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(916, MissionResult.Completed, MissionResult.Failed);
             }
         }
     }

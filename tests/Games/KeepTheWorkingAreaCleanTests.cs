@@ -77,8 +77,7 @@ namespace Game.Tests.Games
                 Assert.Equal(GlobalGameState.Score, scene.Game.GlobalGameState);
                 scene.Continue();
 
-                Assert.Equal(new[] { MissionResult.Failed, MissionResult.Completed }, scene.Results());
-                Assert.Equal(750, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(750, MissionResult.Failed, MissionResult.Completed);
             }
         }
     }

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Xunit;
 using Zenject;
 
 namespace Game.Tests.Games
@@ -154,6 +155,13 @@ namespace Game.Tests.Games
         public MissionResult[] Results()
         {
             return Resolve<SessionContext>().MissionSessions.SelectWhere("WHERE MissionId == ?", Mission.Id).OrderBy(s => s.SerialNumber).Select(s => s.GetResult()).ToArray();
+        }
+
+        // The mission's results in this run, in order, and the player's high score for it.
+        public void AssertStored(int highScore, params MissionResult[] results)
+        {
+            Assert.Equal(results, Results());
+            Assert.Equal(highScore, Resolve<IScoreService>().PlayerHighScore(Mission, User).Score);
         }
 
         public static void Click(Button button)

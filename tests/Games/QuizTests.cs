@@ -105,8 +105,7 @@ namespace Game.Tests.Games
                 Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
                 scene.Continue();
 
-                Assert.Equal(new[] { MissionResult.Completed, MissionResult.Failed }, scene.Results());
-                Assert.Equal(600, scene.Resolve<IScoreService>().PlayerHighScore(scene.Mission, scene.User).Score);
+                scene.AssertStored(600, MissionResult.Completed, MissionResult.Failed);
             }
         }
 
