@@ -10,9 +10,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using TMPro;
+using Torrotec.Framework;
 using Torrotec.Framework.Console;
 using Torrotec.Framework.Utilities;
 using UnityEngine;
+using Zenject;
 
 public static class Program
 {
@@ -51,8 +53,11 @@ public static class Program
                 System.Console.WriteLine(Regex.Replace(entry.GetComponentInChildren<TMP_Text>().text, "<[^>]*>", string.Empty));
                 sentAt = -1;
             }
+            // Typing starts once the game has started its application session, as a player
+            // would wait for the first screen.
             var console = UnityEngine.Object.FindObjectOfType<ConsoleController>();
-            if (console == null || sentAt >= 0 && Time.unscaledTime - sentAt < 10)
+            if (console == null || UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<IApplicationSessionService>().ActiveSession == null
+                || sentAt >= 0 && Time.unscaledTime - sentAt < 10)
             {
                 continue;
             }
