@@ -15,7 +15,7 @@ namespace Game.Tests.Games
         private const string Kitchen = "TapGame.CleaningKitchen.1";
 
         // The CleaningKitchen scene: the bubbles "Wash" then "Dry" to tap, on a canvas that shakes.
-        public static void BuildKitchen(SceneContext context)
+        private static void BuildKitchen(SceneContext context)
         {
             var prefab = Engine.Prefab("Bubble", typeof(Image), typeof(Button), typeof(Bubble));
             Engine.Serialize(prefab.GetComponent<Bubble>(), "description", MissionScene.Add<LocalizedTextMeshPro>("Text", prefab.transform));
