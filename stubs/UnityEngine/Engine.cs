@@ -39,7 +39,7 @@ namespace UnityEngine
 
         /// <summary>Sets a serialized field (public or [SerializeField], of the object's class or a
         /// base class) as a scene or prefab file does; returns the object.</summary>
-        public static T Serialize<T>(T target, string field, object value) where T : Object
+        public static T Serialize<T>(T target, string field, object value) where T : class
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {

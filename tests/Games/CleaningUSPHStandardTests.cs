@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CleaningUSPHStandard;
 using GlobalGameScripts;
 using Torrotec.Framework;
@@ -23,10 +22,7 @@ namespace Game.Tests.Games
         {
             return names.Select(name =>
             {
-                var element = new BucketElement();
-                typeof(BucketElement).GetField("name", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(element, name);
-                typeof(BucketElement).GetField("sprite", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(element, new Sprite { name = name });
-                return element;
+                return Engine.Serialize(Engine.Serialize(new BucketElement(), "name", name), "sprite", new Sprite { name = name });
             }).ToArray();
         }
 

@@ -114,12 +114,7 @@ namespace Game.Tests.Login
 
         private static T Add<T>(string name = null, params (string, object)[] fields) where T : Component
         {
-            var component = new GameObject(name).AddComponent<T>();
-            foreach (var (field, value) in fields)
-            {
-                Engine.Serialize(component, field, value);
-            }
-            return component;
+            return Game.Tests.Games.MissionScene.Add<T>(name, null, fields);
         }
 
         private static Button Button(string name)
