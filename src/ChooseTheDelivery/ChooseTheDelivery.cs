@@ -34,7 +34,7 @@ namespace ChooseTheDelivery
             // NonLazy builds GameController at install, so its constructor dependencies must
             // resolve in this container or a parent one.
             Container.Bind<GameController>().AsSingle().NonLazy();
-            Container.Bind<GameCommand>().AsSingle();
+            Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace CleaningKitchen
             // NonLazy constructs GameController during install, also creating the GameCommand
             // singleton.
             Container.Bind<GameController>().AsSingle().NonLazy();
-            Container.Bind<GameCommand>().AsSingle();
+            Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
 
             // Bubble.Factory instantiates bubblePrefab and passes a Bubble.Parameters value into
             // each new Bubble.

@@ -11,7 +11,7 @@ namespace DifferentAllergens
             // NonLazy constructs GameController during install, also creating the GameCommand
             // singleton.
             Container.Bind<GameController>().AsSingle().NonLazy();
-            Container.Bind<GameCommand>().AsSingle();
+            Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
         }
     }
 }

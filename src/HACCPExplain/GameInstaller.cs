@@ -9,7 +9,7 @@ namespace HACCPExplain
             // NonLazy builds the controller at install, so the keys are set before any Choise or
             // Step reads them.
             Container.Bind<GameController>().AsSingle().NonLazy();
-            Container.Bind<GameCommand>().AsSingle();
+            Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
         }
     }
 }

@@ -9,7 +9,7 @@ namespace HandlingStorage
     {
       // NonLazy makes Zenject build GameController at install time, not on first request.
       Container.Bind<GameController>().AsSingle().NonLazy();
-      Container.Bind<GameCommand>().AsSingle();
+      Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
     }
   }
 }

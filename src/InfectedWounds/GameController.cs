@@ -34,7 +34,7 @@ namespace InfectedWounds
     public override void InstallBindings()
     {
       Container.Bind<GameController>().AsSingle().NonLazy();
-      Container.Bind<GameCommand>().AsSingle();
+      Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
     }
   }
 }

@@ -10,7 +10,7 @@ namespace KeepTheWorkingAreaClean
       // NonLazy builds the controller during install, so it finds and hooks the scene's items
       // then.
       Container.Bind<GameController>().AsSingle().NonLazy();
-      Container.Bind<GameCommand>().AsSingle();
+      Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
     }
   }
 }

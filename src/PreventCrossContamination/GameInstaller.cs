@@ -9,7 +9,7 @@ namespace PreventCrossContamination
             // NonLazy builds GameController at install time, so its subscription exists even
             // though nothing injects it.
             Container.Bind<GameController>().AsSingle().NonLazy();
-            Container.Bind<GameCommand>().AsSingle();
+            Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
         }
     }
 }

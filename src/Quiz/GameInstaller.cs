@@ -13,7 +13,7 @@ namespace Quiz
             Container.Bind<QuestionDataPersistence>().AsSingle().NonLazy();
 
             Container.Bind<GlobalGameCommand>().AsSingle();
-            Container.Bind<GameCommand>().AsSingle();
+            Container.BindAllInterfacesAndSelf<GameCommand>().To<GameCommand>().AsSingle();
 
             Container.Bind<GameFeedback.FeedbackSounds>().AsSingle();
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using GlobalGameScripts;
 using Torrotec.Framework;
 using Torrotec.Framework.Controllers;
@@ -94,15 +95,27 @@ namespace Game.Tests.Games
             {
                 scene.Start(Kitchen, BuildKitchen);
                 scene.Play();
-                scene.Pause("Continue");
+                var time = scene.Game.RemainingTime;
+                scene.Pause("Continue", () =>
+                {
+                    scene.Seconds(3);
+                    Assert.Equal(time, scene.Game.RemainingTime);
+                });
+                scene.Seconds(1);
                 Assert.Equal(GlobalGameState.Game, scene.Game.GlobalGameState);
+                Assert.True(scene.Game.RemainingTime <= time - 1);
+
                 scene.Pause("Restart");
                 Assert.Equal(GlobalGameState.Countdown, scene.Game.GlobalGameState);
+                Assert.Equal(new[] { "GameCommand", "Global", "GlobalGameCommand", "Mission", "Session", "User" }, CommandSets(scene.Run));
+                Assert.Equal("Time is stopped at 45.00 seconds", scene.Run.Type("GlobalGameCommand.ToggleTime"));
 
                 var ended = 0;
                 GameMenuController.OnEndMission += (s, e) => ended++;
+                scene.Play();
                 scene.Pause("End");
                 Assert.Equal(1, ended);
+                Assert.Equal(new[] { "Global", "Mission", "Session", "User" }, CommandSets(scene.Run));
                 Assert.Equal(new[] { MissionResult.Aborted, MissionResult.Aborted }, scene.Results());
                 Assert.True(scene.Run.IsLoaded(scene.Run.Scenes.MissionSelectionScene));
 
@@ -110,6 +123,12 @@ namespace Game.Tests.Games
                 scene.Play();
                 Assert.Equal(GlobalGameState.Game, scene.Game.GlobalGameState);
             }
+        }
+
+        // The command sets that the console's Help lists.
+        private static string[] CommandSets(GameRun run)
+        {
+            return Regex.Matches(run.Type("Help"), @"- Help (\w+)").Select(m => m.Groups[1].Value).ToArray();
         }
 
         [Fact]

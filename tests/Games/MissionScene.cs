@@ -26,7 +26,7 @@ namespace Game.Tests.Games
         public Mission Mission { get; private set; }
 
         // The GameFeedback scene's parts.
-        public Button StartButton, InfoButton;
+        public Button StartButton, InfoButton, PauseButton;
         public Slider Clock;
         public Image ClockBar;
         public GameObject[] Stars;
@@ -132,9 +132,10 @@ namespace Game.Tests.Games
             Loaded(() => Run.IsLoaded(Run.Scenes.MissionSelectionScene));
         }
 
-        // The pause menu's scene loaded over the game, and one of its buttons (Continue, Restart,
-        // End) clicked; returns once the loader is done (and, on Restart, the game is back).
-        public void Pause(string button)
+        // The player taps the game's pause button and the pause menu's scene loads over the game;
+        // whileOpen runs, then one of the menu's buttons (Continue, Restart, End) is clicked; returns
+        // once the loader is done (and, on Restart, the game is back).
+        public void Pause(string button, Action whileOpen = null)
         {
             var built = builds;
             Engine.Scenes[Run.Scenes.GameMenuScene] = () =>
@@ -145,8 +146,9 @@ namespace Game.Tests.Games
                 Add<Button>("Restart", menu.transform).onClick.AddListener(menu.RestartMission);
                 Add<Button>("End", menu.transform).onClick.AddListener(menu.EndMission);
             };
-            SceneManager.LoadScene(Run.Scenes.GameMenuScene, LoadSceneMode.Additive);
+            Click(PauseButton);
             Loaded(() => Run.IsLoaded(Run.Scenes.GameMenuScene));
+            whileOpen?.Invoke();
             Click(UnityEngine.Object.FindObjectOfType<GameMenuController>().transform.Find(button).GetComponent<Button>());
             Loaded(() => !Run.IsLoaded(Run.Scenes.GameMenuScene) && (button != "Restart" || builds > built));
         }
@@ -217,6 +219,8 @@ namespace Game.Tests.Games
             Clock = Add<Slider>("Slider", clock);
             ClockBar = Add<Image>("Bar", clock);
             Add<TimeBalk>("TimeBalk", clock, ("slider", Clock), ("timeBar", ClockBar));
+            PauseButton = Add<Button>("Pause", clock);
+            PauseButton.onClick.AddListener(PauseButton.gameObject.AddComponent<PauseButton>().ClickOnPause);
 
             results = new[] { GlobalGameState.Score, GlobalGameState.Failed }.Select(state =>
             {
