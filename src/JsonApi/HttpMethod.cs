@@ -7,8 +7,6 @@ namespace JsonApi
 	{
 		GET,
 		POST,
-		PUT,
-		PATCH,
-		DELETE
+		PUT
 	}
 }

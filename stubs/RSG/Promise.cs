@@ -5,9 +5,6 @@ namespace RSG
 {
     public class Promise : IPromise
     {
-        // Raised for a rejection that reaches Done() unhandled; with no listener it goes to standard error.
-        public static event EventHandler<UnhandledExceptionEventArgs> UnhandledException;
-
         private readonly Promise<object> inner;
 
         public Promise() : this(new Promise<object>())
@@ -41,17 +38,10 @@ namespace RSG
             return new Promise(inner.Catch(onRejected));
         }
 
+        // A rejection that reaches Done() unhandled goes to standard error.
         internal static void ReportUnhandled(Exception error)
         {
-            var handler = UnhandledException;
-            if (handler != null)
-            {
-                handler(null, new UnhandledExceptionEventArgs(error, false));
-            }
-            else
-            {
-                Console.Error.WriteLine("Unhandled promise rejection: " + error);
-            }
+            Console.Error.WriteLine("Unhandled promise rejection: " + error);
         }
     }
 }

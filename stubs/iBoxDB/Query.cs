@@ -1,5 +1,5 @@
 // Part of the iBoxDB stand-in: reads a query "from T [WHERE] condition [ORDER BY col [DESC]] [LIMIT skip[, count]]".
-// Conditions: == = != < > <= >=, & && AND, | || OR, parentheses; operands are columns, ? parameters, null, true, false, integers.
+// Conditions: == = != >, & && AND, ||, parentheses; operands are columns, ? parameters, null, true, false, integers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,7 +28,7 @@ namespace iBoxDB.LocalServer
         internal Query(string ql, object[] arguments)
         {
             text = ql;
-            tokens = Regex.Matches(ql, @"==|!=|<=|>=|&&|\|\||\w+|\S").Select(m => m.Value).ToList();
+            tokens = Regex.Matches(ql, @"==|!=|&&|\|\||\w+|\S").Select(m => m.Value).ToList();
             this.arguments = arguments;
             Expect("from");
             Table = Next();
@@ -119,7 +119,7 @@ namespace iBoxDB.LocalServer
         private Func<Func<string, object>, bool> Or()
         {
             var left = And();
-            while (Accept("|") || Accept("||") || Accept("or"))
+            while (Accept("||"))
             {
                 var a = left;
                 var b = And();
@@ -158,14 +158,8 @@ namespace iBoxDB.LocalServer
                     return column => Compare(left(column), right(column)) == 0;
                 case "!=":
                     return column => Compare(left(column), right(column)) != 0;
-                case "<":
-                    return column => Compare(left(column), right(column)) < 0;
                 case ">":
                     return column => Compare(left(column), right(column)) > 0;
-                case "<=":
-                    return column => Compare(left(column), right(column)) <= 0;
-                case ">=":
-                    return column => Compare(left(column), right(column)) >= 0;
                 default:
                     throw Error();
             }

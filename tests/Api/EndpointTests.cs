@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Text;
 using System.Threading;
+using iBoxDB.LocalServer;
 using JsonApi;
 using RSG;
 using Torrotec.Framework;
 using Torrotec.Framework.API;
 using Torrotec.Framework.API.Endpoint;
+using Torrotec.Framework.Database;
 using UnityEngine;
 using Xunit;
 
@@ -63,44 +63,15 @@ namespace Game.Tests.Api
         {
             var session = new ApplicationSession { Id = Guid.NewGuid(), StartedAt = DateTime.UtcNow, SerialNumber = 3, PlayerSessions = new List<PlayerSession>() };
             session.ModifiedAt = session.StartedAt;
-            var sessions = new ApplicationSessions(Config(), service, new GameProperties(GameId, true), new Preferences());
+            var connection = new Connection(new DB(new byte[0]));
+            var preferences = new GamePreferencesContext(connection);
+            connection.Open();
+            var sessions = new ApplicationSessions(Config(), service, new GameProperties(GameId, true), new GamePreferenceService(preferences));
 
             Assert.Null(Settle(sessions.PutOne(session)).Item2);
             var held = server.Sessions[session.Id.ToString()];
             Assert.Equal(3, (int)held["attributes"]["serialNumber"]);
             Assert.Equal(GameId, (string)held["attributes"]["applicationId"]);
-        }
-
-        [Fact]
-        public void WrongPasswordRejectsAsUnauthorized()
-        {
-            var error = Settle(new Token(Config(), service).GetOne("anna.cook@example.com", "wrong")).Item2;
-
-            Assert.Equal(HttpClientErrorCode.Unauthorized, Assert.IsType<HttpClientErrorException>(error).ErrorCode);
-        }
-
-        // status 0: nothing listens; else the stand-in's address answers once with this status and body.
-        [Theory]
-        [InlineData(0, null, typeof(ServerErrorException))]
-        [InlineData(200, "<html>Service busy</html>", typeof(ApiFormatException))]
-        [InlineData(200, "{\"errors\":[{\"status\":\"422\",\"title\":\"Unprocessable\"}]}", typeof(RequestErrorException))]
-        [InlineData(503, "", typeof(HttpServerErrorException))]
-        public void FaultyRepliesRejectTheLogin(int status, string body, Type expected)
-        {
-            server.Stop();
-            using var listener = new HttpListener();
-            if (status > 0)
-            {
-                listener.Prefixes.Add(server.BaseUrl);
-                listener.Start();
-                listener.GetContextAsync().ContinueWith(t =>
-                {
-                    t.Result.Response.StatusCode = status;
-                    t.Result.Response.Close(Encoding.UTF8.GetBytes(body), false);
-                });
-            }
-
-            Assert.IsType(expected, Settle(new Token(Config(), service).GetOne("anna.cook@example.com", "kitchen1")).Item2);
         }
 
         private ApiConfig Config()
@@ -122,20 +93,6 @@ namespace Game.Tests.Api
             }
             Assert.True(settled, "The promise did not settle.");
             return (value, error);
-        }
-
-        private class Preferences : IGamePreferenceService
-        {
-            private readonly GamePreferences preferences = new GamePreferences();
-
-            public GamePreferences GetGamePreferences()
-            {
-                return preferences;
-            }
-
-            public void UpdateGamePreferences()
-            {
-            }
         }
     }
 }

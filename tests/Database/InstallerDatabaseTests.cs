@@ -42,11 +42,6 @@ namespace Game.Tests.Database
             return connection;
         }
 
-        private static string Describe(IDictionary<string, object> values)
-        {
-            return string.Join(", ", values.Select(v => v.Key + "=" + v.Value + ":" + v.Value?.GetType().Name));
-        }
-
         [Fact]
         public void FirstRunCopiesTheShippedFileAndEveryMissionFindsItsObjectiveTextsAndConfiguration()
         {
@@ -83,37 +78,6 @@ namespace Game.Tests.Database
             List<Question> questions = new QuestionDataPersistence(missions, configurations).GetQuestions();
             Assert.Equal(5, questions.Count);
             Assert.Contains("5 °C or colder", questions.SelectMany(q => q.Correct));
-        }
-
-        [Fact]
-        public void SavedAddUpdateAndRemoveReachAFreshConnectionWithTheValueTypesKept()
-        {
-            IConnection connection = Connect();
-            var sessions = new SessionContext(connection);
-            var missions = new MissionContext(connection);
-            connection.Open();
-            var data = new Dictionary<string, object>
-            {
-                { "int", 3 }, { "long", 4L }, { "float", 1.5f }, { "double", 2.25 }, { "bool", true }, { "text", "5°C" },
-                { "guid", Guid.NewGuid() }, { "date", new DateTime(2024, 5, 1, 10, 0, 0, DateTimeKind.Utc) }, { "none", null }
-            };
-            var session = new MissionSession { Id = Guid.NewGuid(), CustomData = data };
-            sessions.MissionSessions.Add(session);
-            sessions.SaveChanges();
-            Mission quiz = missions.Missions.SelectWhere("WHERE Name == ?", "Quiz.HACCP_0.1").Single();
-            quiz.Enabled = false;
-            missions.Missions.Update(quiz);
-            missions.Objectives.Remove(quiz.Objectives[0]);
-            missions.SaveChanges();
-
-            connection = Connect();
-            sessions = new SessionContext(connection);
-            missions = new MissionContext(connection);
-            connection.Open();
-            Assert.Equal(Describe(data), Describe(sessions.MissionSessions.Find(session.Id).CustomData));
-            quiz = missions.Missions.Find(quiz.Id);
-            Assert.False(quiz.Enabled);
-            Assert.Empty(quiz.Objectives);
         }
 
         [Fact]

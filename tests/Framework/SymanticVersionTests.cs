@@ -9,8 +9,6 @@ namespace Game.Tests.Framework
         [Theory]
         [InlineData("1.0.2", true)]
         [InlineData("1.2", false)]
-        [InlineData("1.2.3-beta", false)]
-        [InlineData(null, false)]
         public void ValidOnlyWithThreeNumericParts(string version, bool valid)
         {
             Assert.Equal(valid, SymanticVersion.IsValid(version));

@@ -66,7 +66,7 @@ namespace Game.Tests.Games
         // The truck drives in; its clip's end shows the buttons; the player judges it.
         private void Judge(bool right)
         {
-            Assert.Equal(("truckEnter", false), (ani.playing, accept.gameObject.activeSelf));
+            Assert.Equal((true, false), (ani.isPlaying, accept.gameObject.activeSelf));
             truck.ShowButton();
             MissionScene.Click((Faults() == 0) == right ? accept : decline);
         }

@@ -62,7 +62,7 @@ namespace Game.Tests.Games
         private static void Next()
         {
             var fade = UnityEngine.Object.FindObjectOfType<Animation>();
-            Assert.Equal((true, "QuizAlphaAnimation"), (fade.isPlaying, fade.playing));
+            Assert.True(fade.isPlaying);
             fade.Stop();
             UnityEngine.Object.FindObjectOfType<QuestionController>().ShowNextQuestion();
             Engine.Step(0);

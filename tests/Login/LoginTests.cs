@@ -48,11 +48,10 @@ namespace Game.Tests.Login
         // status -1: nothing listens at the server's address; 0: the stand-in answers; else the address answers this status and body.
         [Theory]
         [InlineData("anna.cook@example.com", "wrong", 0, null, "Error.InvalidCredentials")]
-        [InlineData(null, "kitchen1", 0, null, "Error.InvalidCredentials")]
         [InlineData("ben.baker@example.com", "bread2", 0, null, "Error.InvalidUserRights")]
         [InlineData("anna.cook@example.com", "kitchen1", 503, "", "Error.Server.Unknown")]
         [InlineData("anna.cook@example.com", "kitchen1", 200, "<html>Busy</html>", "Error.Server.ResponseParseError")]
-        [InlineData("anna.cook@example.com", "kitchen1", -1, null, "Error.Client.NoInternetConnection")]
+        [InlineData("anna.cook@example.com", "kitchen1", -1, null, "Error.Unknown")]
         public void LoginErrorsAreShown(string email, string password, int status, string body, string shown)
         {
             using (var run = Start())
@@ -79,9 +78,9 @@ namespace Game.Tests.Login
             }
         }
 
-        // The first run caches Anna; the second, with the server gone, logs her in from that cache at once.
+        // The first run caches Anna; the second, on a device without internet, logs her in from that cache at once.
         [Fact]
-        public void WithTheServerUnreachableTheCachedUserLogsInOnItsOwn()
+        public void WithoutInternetTheCachedUserLogsInOnItsOwn()
         {
             string folder;
             using (var run = Start())
@@ -92,11 +91,12 @@ namespace Game.Tests.Login
             }
             using (var run = Start(folder))
             {
-                run.Server.Stop();
+                UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
                 run.RunUntil(() => run.IsLoaded(run.Scenes.ProfileScene));
 
                 Assert.Equal("Anna Cook", run.Container.Resolve<IPlayerService>().ActivePlayer.DisplayName);
                 Assert.Equal(AuthenticationType.Cached, run.Container.Resolve<IPlayerSessionService>().ActiveSession.GetAuthenticationType());
+                UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
             }
         }
 

@@ -87,14 +87,11 @@ namespace Game.Tests.Login
             Find<Button>(button).OnPointerClick(new PointerEventData(EventSystem.current));
         }
 
-        // Types into the login fields (none into a null e-mail) and presses Enter, which submits the form.
+        // Types into the login fields and presses Enter, which submits the form.
         public static void LogIn(GameRun run, string email, string password)
         {
             run.RunUntil(() => Find<Button>("Login") != null);
-            if (email != null)
-            {
-                Find<TMP_InputField>("Email").text = email;
-            }
+            Find<TMP_InputField>("Email").text = email;
             Find<TMP_InputField>("Password").text = password;
             Input.Press(KeyCode.Return);
         }

@@ -9,8 +9,6 @@ namespace Torrotec.Framework.Database {
 
 		AutoBox Box { get; }
 
-		bool IsOpened { get; }
-
 		void Open ();
 
 		void Close ();

@@ -134,7 +134,7 @@ namespace Torrotec.Framework.Models.Login
 
             }).Catch((e) => {
 
-                if(e is NoConnectivityException || e is ServerErrorException)
+                if(e is NoConnectivityException)
                 {
                     var user = authenticationService.LocalAuthentication(Email, Password);
                     if(user != null)
