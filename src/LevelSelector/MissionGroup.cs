@@ -91,17 +91,18 @@ namespace LevelSelector
 
     void MissionSelected(Mission mission)
     {
-      // The mission scene loads additively before both menu scenes are unloaded, and only then is
+      // The mission scene loads additively before the menu scenes are unloaded, and only then is
       // the mission selected.
       SceneManager.LoadScene(mission.MainSceneName, LoadSceneMode.Additive);
       SceneManager.UnloadScene(sceneControl.Scenes.MenuBackgroundScene);
+      SceneManager.UnloadScene(sceneControl.Scenes.MainMenuScene);
       SceneManager.UnloadScene(sceneControl.Scenes.MissionSelectionScene);
       missionService.LoadMission(mission.Id);
     }
 
     public void BackToMainMenu()
     {
-      SceneManager.LoadScene(sceneControl.Scenes.MainMenuScene, LoadSceneMode.Additive);
+      // The main menu stays loaded beside the selection.
       SceneManager.UnloadScene(sceneControl.Scenes.MissionSelectionScene);
     }
 

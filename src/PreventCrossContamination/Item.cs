@@ -49,7 +49,8 @@ namespace PreventCrossContamination
 
         private void OnTriggerExit2D(Collider2D coll)
         {
-            // A flag clears only when its own mask leaves; other colliders exiting keep it.
+            // A flag clears when a mask of its name leaves (only the current drag's masks collide);
+            // other colliders exiting keep it.
             insideMaskRight = insideMaskRight ? coll.gameObject.name != "MaskRight" : insideMaskRight;
             insideMaskLeft = insideMaskLeft ? coll.gameObject.name != "MaskLeft" : insideMaskLeft;
         }

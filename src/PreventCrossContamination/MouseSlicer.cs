@@ -240,7 +240,10 @@ namespace PreventCrossContamination
                     {
                         globalGameController.EndScenario(true);
                     }
-                    // Returning skips the destroy below, so these masks stay as the sliced halves.
+                    // Returning skips the destroy below, so these masks stay as the sliced halves;
+                    // their colliders go off, so sliding on they no longer touch the foods.
+                    colliderRight.enabled = false;
+                    colliderLeft.enabled = false;
                     return;
                 }
             }

@@ -14,7 +14,10 @@ namespace FullSerializer
     public class fsSerializer
     {
         private readonly Dictionary<Type, fsConverter> converters = new Dictionary<Type, fsConverter>();
-        private readonly HashSet<object> inProgress = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        // The objects (not lists) written during the outermost TrySerialize, by write order, and those met again.
+        private readonly Dictionary<object, int> written = new Dictionary<object, int>(ReferenceEqualityComparer.Instance);
+        private readonly HashSet<object> referenced = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        private int depth;
 
         public fsResult TrySerialize<T>(T instance, out fsData data)
         {
@@ -39,17 +42,35 @@ namespace FullSerializer
                 data = WritePrimitive(instance);
                 return fsResult.Success;
             }
-            if (!inProgress.Add(instance))
+            // An object met again is written as {"$ref": id}; its first write then carries "$id": id.
+            if (written.ContainsKey(instance))
             {
-                return fsResult.Fail("Cyclic reference to a " + type + ".");
+                referenced.Add(instance);
+                data = fsData.CreateDictionary();
+                data.AsDictionary["$ref"] = new fsData(written[instance].ToString());
+                return fsResult.Success;
             }
+            if (!(instance is IList))
+            {
+                written.Add(instance, written.Count);
+            }
+            depth++;
             try
             {
-                return TrySerializeComposite(instance, out data);
+                fsResult outcome = TrySerializeComposite(instance, out data);
+                if (referenced.Contains(instance))
+                {
+                    data.AsDictionary["$id"] = new fsData(written[instance].ToString());
+                }
+                return outcome;
             }
             finally
             {
-                inProgress.Remove(instance);
+                if (--depth == 0)
+                {
+                    written.Clear();
+                    referenced.Clear();
+                }
             }
         }
 

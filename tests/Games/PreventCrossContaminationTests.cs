@@ -51,9 +51,13 @@ namespace Game.Tests.Games
             var data = new PointerEventData(EventSystem.current);
             Input.mousePosition = new Vector3(x, 200);
             slicer.OnBeginDrag(data);
-            Input.mousePosition = new Vector3(x, 400);
-            slicer.OnDrag(data);
-            Engine.Step(0.1f);
+            // Over several frames, as a player drags: the halves of the last cut slide on meanwhile.
+            for (var y = 250; y <= 400; y += 25)
+            {
+                Input.mousePosition = new Vector3(x, y);
+                slicer.OnDrag(data);
+                Engine.Step(0.1f);
+            }
             slicer.OnEndDrag(data);
             Engine.Step(0.1f);
             return Object.FindObjectsOfType<Item>().Length < cuts;
@@ -93,7 +97,7 @@ namespace Game.Tests.Games
                 Assert.Equal(GlobalGameState.Failed, scene.Game.GlobalGameState);
                 scene.Continue();
 
-                scene.AssertStored(981, MissionResult.Completed, MissionResult.Failed);
+                scene.AssertStored(921, MissionResult.Completed, MissionResult.Failed);
             }
         }
     }

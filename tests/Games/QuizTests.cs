@@ -156,10 +156,6 @@ namespace Game.Tests.Games
                 new object[] { "", "Cooked rice", true }, new object[] { "", "Raw chicken", true }, new object[] { "", "Dry pasta", false });
             using (var scene = new MissionScene())
             {
-                // Only the quiz mission's configuration is shipped; the other sheets' missions get theirs here.
-                var configurations = scene.Resolve<ConfigurationContext>();
-                configurations.Configurations.AddRange(names.Where(n => n != Mission).Select(n => new Configuration { Id = Guid.NewGuid(), Name = n.Remove(n.Length - 2) }));
-                configurations.SaveChanges();
                 scene.Start(Mission, Build);
                 Assert.Same(scene.GameContainer.Resolve<QuestionDataPersistence>(), scene.GameContainer.Resolve<GameCommand>().QuestionDataPersistence);
                 var directory = Directory.GetCurrentDirectory();

@@ -103,6 +103,7 @@ namespace Game.Tests.Login
         [Theory]
         [InlineData("40000000-0000-0000-0000-000000000001", "InfectedWounds")]
         [InlineData(null, "MainMenu")]
+        [InlineData("40000000-0000-0000-0000-000000000099", "MainMenu")]
         public void WebTokenLogsInAndRoutesToItsMission(string mission, string scene)
         {
             using (var run = Start())
@@ -119,7 +120,7 @@ namespace Game.Tests.Login
 
                 run.RunUntil(() => run.IsLoaded(scene));
 
-                Assert.Equal((false, mission == null), (run.IsLoaded(run.Scenes.LoginScene), run.IsLoaded(run.Scenes.MenuBackgroundScene)));
+                Assert.Equal((false, scene == "MainMenu"), (run.IsLoaded(run.Scenes.LoginScene), run.IsLoaded(run.Scenes.MenuBackgroundScene)));
                 var session = run.Container.Resolve<IPlayerSessionService>().ActiveSession;
                 Assert.Equal((AuthenticationType.WebToken, "Cooks"), (session.GetAuthenticationType(), run.Container.Resolve<IPlayerService>().ActivePlayer.CurrentGroup.DisplayName));
                 run.RunUntil(() => run.Server.Sessions.ContainsKey(session.Id.ToString()));

@@ -2,6 +2,7 @@ using System.Linq;
 using LevelSelector;
 using TMPro;
 using Torrotec.Framework;
+using Torrotec.Framework.Controllers.MainMenu;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -35,6 +36,7 @@ namespace Game.Tests.Missions
                 Engine.Serialize(button, "score", Play.Child<TextMeshProUGUI>(prefab, "Score"));
                 Engine.Serialize(button, "background", Play.Child<Image>(prefab, "Background"));
                 Engine.Serialize(button, "stars", Enumerable.Range(0, 3).Select(i => Play.Child<Image>(prefab, "Star")).ToArray());
+                Login.Screens.Build(run);
                 GameObject list = null;
                 Slider slider = null;
                 Engine.Scenes[run.Scenes.MissionSelectionScene] = () =>
@@ -57,7 +59,7 @@ namespace Game.Tests.Missions
                     Engine.Serialize(group, "difficultySlider", difficulty);
                     Engine.Serialize(group, "gridLayoutGroup", list.GetComponent<GridLayoutGroup>());
                 };
-                Play.Load(run, run.Scenes.MissionSelectionScene);
+                Play.Load(run, run.Scenes.MainMenuScene, run.Scenes.MissionSelectionScene);
                 run.RunUntil(() => list.transform.childCount > 0);
 
                 Assert.Equal(new[] { "TapGame.InfectedWounds.Name - ", "TapGame.CleaningKitchen.Name 600 **", "TapGame.DifferentAllergens.Name - ", "TapGame.HACCPExplain.Name - " },
@@ -71,6 +73,13 @@ namespace Game.Tests.Missions
                 Assert.Equal("TapGame.CleaningKitchen.1", run.Container.Resolve<IMissionService>().LoadedMission.Name);
                 run.RunUntil(() => run.IsLoaded("CleaningKitchen") && !run.IsLoaded(run.Scenes.MissionSelectionScene));
                 Assert.False(run.IsLoaded(run.Scenes.MenuBackgroundScene));
+
+                // The game's return loads the menus again; Back leaves the main menu it returns to.
+                Play.Load(run, run.Scenes.MainMenuScene, run.Scenes.MissionSelectionScene);
+                Assert.Single(Object.FindObjectsOfType<MainMenuController>());
+                Object.FindObjectOfType<MissionGroup>().BackToMainMenu();
+                run.RunUntil(() => !run.IsLoaded(run.Scenes.MissionSelectionScene));
+                Assert.Single(Object.FindObjectsOfType<MainMenuController>());
             }
         }
     }

@@ -55,7 +55,7 @@ namespace Game.Tests.Missions
         }
 
         [Fact]
-        public void OneTilePerMissionAndAClickOnAnOpenOneStartsIt()
+        public void OneTilePerMissionAndAClickOnAnUnlockedOneStartsIt()
         {
             using (var run = new GameRun())
             {
@@ -68,9 +68,11 @@ namespace Game.Tests.Missions
                 tiles[2].GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
                 Assert.Null(run.Container.Resolve<IMissionService>().LoadedMission);
 
-                tiles[0].GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
-                Assert.Equal("TapGame.InfectedWounds.1", run.Container.Resolve<IMissionService>().LoadedMission.Name);
-                run.RunUntil(() => run.IsLoaded("InfectedWounds") && !run.IsLoaded(run.Scenes.MenuBackgroundScene));
+                // The unlocking tile's button comes back when its fade ends.
+                run.RunUntil(() => tiles[1].GetComponent<Button>().enabled, 400);
+                tiles[1].GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+                Assert.Equal("FindAndDecide.KeepTheWorkingAreaClean.1", run.Container.Resolve<IMissionService>().LoadedMission.Name);
+                run.RunUntil(() => run.IsLoaded("KeepTheWorkingAreaClean") && !run.IsLoaded(run.Scenes.MenuBackgroundScene));
                 Assert.False(run.IsLoaded(run.Scenes.MissionSelectionScene) || run.IsLoaded(run.Scenes.MainMenuScene));
             }
         }

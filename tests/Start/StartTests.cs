@@ -1,5 +1,6 @@
 using System.Linq;
 using Torrotec.Framework;
+using Torrotec.Framework.API;
 using Xunit;
 
 namespace Game.Tests.Start
@@ -42,6 +43,15 @@ namespace Game.Tests.Start
                 Assert.Equal("Command not found.", run.Type("Global.Nothing"));
                 Assert.Equal("Command found but an incorrect amount of parameters is supplied.", run.Type("Global.Version 3"));
                 Assert.Equal("Command found but one or more parameters are not matching type.", run.Type("Global.DebugLevel x"));
+
+                // The player's group is met again in its organisation's groups: written once, then as a reference.
+                var organisation = new OrganisationDTO { Id = "deee4bd1-67ce-4c11-a007-2cd5fc8513c4", DisplayName = "Harbour Kitchens" };
+                run.Container.Resolve<IOrganisationService>().Update(organisation);
+                run.Container.Resolve<IGroupService>().Update(new GroupDTO { Id = "5b4d1407-2872-44a6-822c-ac9cce1f2396", DisplayName = "Line cooks", Organisation = organisation });
+                var user = Missions.Play.LogIn(run);
+                user.CurrentGroup = run.Container.Resolve<IGroupService>().Find(user.CurrentGroupId);
+                run.Container.Resolve<IUserService>().Update(user);
+                Assert.Matches(@"""Line cooks"",[^$]*""Groups"": \[\s*\{\s*""\$ref"": ""(\d+)""\s*}\s*]\s*},\s*""\$id"": ""\1""", run.Type("User.ById " + user.Id));
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Torrotec.Framework.Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -83,7 +84,7 @@ namespace Torrotec.Framework.Controllers
 				Guid mId;
 				if(this.widgetDataHandler.IsSingleMissionGame(out mId))
 				{
-					var mission = this.missionService.GetMission(mId);
+					var mission = this.missionService.All().FirstOrDefault(m => m.Id == mId);
 					// An unknown mission id falls back to the main menu instead of stopping at
 					// launch.
 					if(mission == null)

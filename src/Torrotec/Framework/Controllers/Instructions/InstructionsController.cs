@@ -19,8 +19,7 @@ namespace Torrotec.Framework.Controllers.Instructions
 
         public void OnClickReturn()
         {
-            // Loads the main menu and unloads help in a single loader operation.
-            this.sceneControl.Loader.EnqueueSceneForLoading(this.sceneControl.Scenes.MainMenuScene);
+            // Unloads help; the main menu it was opened from stays loaded beside it.
             this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.HelpScene);
             this.sceneControl.Loader.Start();
         }
