@@ -191,6 +191,7 @@ namespace Game.Tests.Login
                 run.RunUntil(() => shows("Return"));
                 Click("Return");
                 run.RunUntil(() => !run.IsLoaded(run.Scenes.HelpScene) && shows("Help"));
+                Assert.Single(UnityEngine.Object.FindObjectsOfType<Torrotec.Framework.Controllers.MainMenu.MainMenuController>());
 
                 // The menu background fades its second image in over the first, with another sprite.
                 var two = Find<Image>("Two");
