@@ -175,6 +175,13 @@ namespace Game.Tests.Login
                     shown = scene;
                 }
 
+                // A player with a group who becomes active while the profile is open keeps the group chosen.
+                var players = run.Container.Resolve<IPlayerService>();
+                var dana = players.ActivePlayer;
+                players.Logout(SessionEndType.Standard);
+                players.Login(dana, AuthenticationType.Remote);
+                Assert.Equal("Dishwashers", UnityEngine.Object.FindObjectOfType<Torrotec.Framework.Models.Profile.ProfileModel>().SelectedGroup?.DisplayName);
+
                 Click("Logout");
                 Assert.Equal(("", ""), (Find<LocalizedTextMeshPro>("Group").text, Find<LocalizedTextMeshPro>("Organisation").text));
                 run.RunUntil(() => shows("Login") && !run.IsLoaded(run.Scenes.MainMenuScene) && !run.IsLoaded(shown));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Torrotec.Framework;
 using Torrotec.Framework.API;
 using Xunit;
@@ -7,7 +8,8 @@ namespace Game.Tests.Services
 {
     public class FrameworkServicesTests
     {
-        // Each level is refused until its session starts, then keeps its own value.
+        // Each level is refused until its session starts, then keeps its own value. A start that its
+        // session refuses leaves nothing started, so the next start goes through.
         [Fact]
         public void SaveDataKeepsAValueAtEachStartedSessionLevel()
         {
@@ -17,12 +19,22 @@ namespace Game.Tests.Services
                 var c = run.Container;
                 var save = (SaveDataService)c.Resolve<ISaveDataService>();
                 var missions = c.Resolve<IMissionService>();
+                var players = c.Resolve<IPlayerService>();
                 var user = c.Resolve<IUserService>().Update("anna.cook@example.com", "kitchen1", new UserDTO { Id = Guid.NewGuid().ToString(), DisplayName = "Anna" }, "token");
                 var starts = new Action[]
                 {
                     () => { },
-                    () => c.Resolve<IPlayerService>().Login(user, AuthenticationType.Remote),
-                    () => { missions.LoadMission("TapGame.InfectedWounds.1"); missions.StartMission(); },
+                    () =>
+                    {
+                        Assert.Throws<UserNotFoundException>(() => players.Login(new User { Id = Guid.NewGuid() }, AuthenticationType.Remote));
+                        players.Login(user, AuthenticationType.Remote);
+                    },
+                    () =>
+                    {
+                        missions.LoadMission("TapGame.InfectedWounds.1");
+                        Assert.Throws<StartSessionException>(() => c.Resolve<IObjectiveService>().StartObjective(missions.LoadedMission, 1));
+                        missions.StartMission();
+                    },
                     () => c.Resolve<IObjectiveService>().StartObjective(missions.LoadedMission, 1),
                 };
 
@@ -40,6 +52,12 @@ namespace Game.Tests.Services
                 {
                     Assert.Equal(level.ToString(), save.GetString("note", level));
                 }
+
+                // A variable of another reference type starts as null and can be set.
+                var application = c.Resolve<IApplicationSessionService>();
+                application.DefineVariable<List<object>>("marks");
+                application.SetVariable("marks", new List<object> { "A" });
+                Assert.Equal("A", application.GetVariable<List<object>>("marks")[0]);
             }
         }
     }

@@ -141,7 +141,7 @@ namespace Torrotec.Framework
 
         private void InitializeSerialNumber()
         {
-            ApplicationSession lastApplicationSession = sessionContext.ApplicationSessions.SelectWhereNonTracked("ORDER BY SerialNumber DESC LIMIT 0").FirstOrDefault(); //Linq
+            ApplicationSession lastApplicationSession = sessionContext.ApplicationSessions.SelectWhereNonTracked("ORDER BY SerialNumber DESC LIMIT 0, 1").FirstOrDefault(); //Linq
             if (lastApplicationSession != null)
                 serialCounter = lastApplicationSession.SerialNumber;
         }

@@ -150,6 +150,10 @@ namespace Torrotec.Framework
             {
                 throw new LoadMissionException("No mission is loaded.");
             }
+            if(isMissionStarted)
+            {
+                throw new LoadMissionException("A started mission cannot be unloaded. End it first.");
+            }
             loadedMission = null;
         }
 

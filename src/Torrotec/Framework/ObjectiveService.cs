@@ -105,10 +105,11 @@ namespace Torrotec.Framework
             {
                 throw new StartObjectiveException("Another Objective with name '" + currentObjective.Name + "' is already started.");
             }
-            // The lookup happens before StartSession. If it throws, no session starts and
+            // The lookup happens before StartSession. If either throws, no session starts and
             // currentObjective stays null.
-            currentObjective = GetObjective(id);
-            objectiveSessionService.StartSession(currentObjective);
+            var objective = GetObjective(id);
+            objectiveSessionService.StartSession(objective);
+            currentObjective = objective;
         }
 
         public void StartObjective(Mission mission, int number)
@@ -121,8 +122,9 @@ namespace Torrotec.Framework
             {
                 throw new StartObjectiveException("Another Objective with name '" + currentObjective.Name + "' is already started.");
             }
-            currentObjective = GetObjective(mission, number);
-            objectiveSessionService.StartSession(currentObjective);
+            var objective = GetObjective(mission, number);
+            objectiveSessionService.StartSession(objective);
+            currentObjective = objective;
         }
 
         public void StartObjective(Mission mission, string name)
@@ -135,8 +137,9 @@ namespace Torrotec.Framework
             {
                 throw new StartObjectiveException("Another Objective with name '" + currentObjective.Name + "' is already started.");
             }
-            currentObjective = GetObjective(mission, name);
-            objectiveSessionService.StartSession(currentObjective);
+            var objective = GetObjective(mission, name);
+            objectiveSessionService.StartSession(objective);
+            currentObjective = objective;
         }
 
 

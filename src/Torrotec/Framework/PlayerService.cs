@@ -61,9 +61,9 @@ namespace Torrotec.Framework
 
 			User oldPlayer = activePlayer;
 
-			activePlayer = player;
+			playerSessionService.StartSession(player, authenticationType);
 
-			playerSessionService.StartSession(activePlayer, authenticationType);
+			activePlayer = player;
 
 			if (ActivePlayerChanged != null)
 			{

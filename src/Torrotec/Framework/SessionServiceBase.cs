@@ -106,12 +106,12 @@ namespace Torrotec.Framework
 			}
 
 			//The given variable must have the same type as the existing one.
-			if (ActiveSession.CustomData[key].GetType() != typeof(U))
+			if (ActiveSession.CustomData[key] != null && ActiveSession.CustomData[key].GetType() != typeof(U))
 			{
 				throw new InvalidCastException("key " + key + " is already in the configuration but not of type " + typeof(U).Name);
 			}
 
-			if (value.Equals(ActiveSession.CustomData[key]))
+			if (Equals(value, ActiveSession.CustomData[key]))
 			{
 				return;
 			}

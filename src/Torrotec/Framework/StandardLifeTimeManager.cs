@@ -241,7 +241,7 @@ namespace Torrotec.Framework
             var parent = window.parent;
             if (parent && parent.postMessage)
             {
-                parent.postMessage('closeIframe');
+                parent.postMessage('closeIframe', '*');
             };");
         }
     }

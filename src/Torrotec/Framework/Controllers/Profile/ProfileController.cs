@@ -94,7 +94,7 @@ namespace Torrotec.Framework.Controllers.Profile
         {
             if (organisationIndex == -1)
             {
-                model.SelectedGroup = null;
+                model.SelectedOrganisation = null;
                 return;
             }
             model.SelectedOrganisation = model.GetOrganisations().ToList()[organisationIndex];

@@ -209,8 +209,10 @@ namespace Torrotec.Framework.Models.Profile
             OnPlayerNameChanged(newPlayer.DisplayName);
             if (playerService.ActivePlayer.IsGroupSet)
             {
-                SelectedGroup = playerService.ActivePlayer.CurrentGroup;
+                // The organisation comes first, because setting it makes the group view clear the
+                // group.
                 SelectedOrganisation = playerService.ActivePlayer.CurrentGroup.Organisation;
+                SelectedGroup = playerService.ActivePlayer.CurrentGroup;
             }
         }
 
