@@ -88,6 +88,9 @@ namespace AutoFill
         
         private LoginModel loginModel;
 
+        private Action onLoginStart, onLoginSuccess;
+        private Action<LoginError> onLoginFail;
+
         [Inject]
         public void MonoConstructor(OnePasswordExtensionCallback helper, LoginModel loginModel)
         {
@@ -100,15 +103,15 @@ namespace AutoFill
                 return;
             }
             
-            loginModel.OnLoginStart += () =>
+            loginModel.OnLoginStart += onLoginStart = () =>
             {
                 Interactable(false);
             };
-            loginModel.OnLoginFail += LoginError =>
+            loginModel.OnLoginFail += onLoginFail = LoginError =>
             {
                 Interactable(true);
             };
-            loginModel.OnLoginSuccess += () =>
+            loginModel.OnLoginSuccess += onLoginSuccess = () =>
             {
                 Visible(false);
             };
@@ -119,6 +122,9 @@ namespace AutoFill
         public void OnDestroy()
         {
             helper.OnCredentialsReceived -= HandleCredentials;
+            loginModel.OnLoginStart -= onLoginStart;
+            loginModel.OnLoginFail -= onLoginFail;
+            loginModel.OnLoginSuccess -= onLoginSuccess;
         }
 
         public void HandleCredentials(Credentials credentials)

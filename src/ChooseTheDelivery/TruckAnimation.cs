@@ -45,6 +45,11 @@ namespace ChooseTheDelivery
             amountRestart = globalGameController.Difficulty + 2;
         }
 
+        void OnDestroy()
+        {
+            globalGameController.GlobalGameStateEvent -= GlobalGameController_GlobalGameStateEvent;
+        }
+
         private void GlobalGameController_GlobalGameStateEvent()
         {
             if (globalGameController.GlobalGameState == GlobalGameState.Game)

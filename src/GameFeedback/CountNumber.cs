@@ -41,9 +41,9 @@ namespace GameFeedback
             // If the displayed text is not a number, the call does nothing.
             if (!int.TryParse(text.text, out number)) return;
 
-            // The clip is chosen from the number shown before the decrement: 2 selects
+            // The clip speaks the number shown after the decrement: 3 (then 2) selects
             // CountDownTwo, and any other value selects CountDownOne.
-            audioSource.clip = number == 2 ? CountDownTwo : CountDownOne;
+            audioSource.clip = number == 3 ? CountDownTwo : CountDownOne;
             StartCoroutine(WaitSecondsToExecute(new Action(() => audioSource.Play()), 0.1f));
             // The event fires only on the call that reads 1. After that the text shows 0.
             if (number == 1)

@@ -35,16 +35,17 @@ namespace GlobalGameScripts
         {
             // Targets alternate sides of startPosition, and the distance drops by DecreaseFactor
             // at each arrival; e.g. ShakeAmount 10 with DecreaseFactor 2 gives swings of 10, 8, 6,
-            // 4 and 2.
-            moveTowards = Vector3.right * shake;
+            // 4 and 2, then back to startPosition.
+            moveTowards = Vector3.right * Mathf.Max(shake, 0f);
             moveTowards = isPositive ? startPosition + moveTowards : startPosition - moveTowards;
             isPositive = !isPositive;
         }
 
         private void Update()
         {
-            // Idle once shake reaches zero; a new penalty restarts the shake at ShakeAmount.
-            if (shake <= 0f)
+            // Idle once shake reaches zero and the canvas is back at startPosition; a new penalty
+            // restarts the shake at ShakeAmount.
+            if (shake <= 0f && transform.localPosition == startPosition)
             {
                 return;
             }

@@ -40,7 +40,17 @@ namespace Game.Tests.Games
             using (var scene = new MissionScene())
             {
                 scene.Start(Kitchen, BuildKitchen);
-                scene.Play();
+                // Played as scene.Play does; the countdown speaks the number it shows: three, two, one.
+                var number = scene.StartButton.transform.parent.GetComponentInChildren<GameFeedback.CountNumber>(true);
+                var clips = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
+                Engine.Serialize(Engine.Serialize(Engine.Serialize(number, "CountDownThree", clips[0]), "CountDownTwo", clips[1]), "CountDownOne", clips[2]);
+                MissionScene.Click(scene.StartButton);
+                foreach (var clip in clips)
+                {
+                    scene.Seconds(1);
+                    Assert.Same(clip, number.GetComponent<AudioSource>().clip);
+                    number.DeductNumber();
+                }
                 scene.Seconds(7.75f);
                 Tap("Dry");
                 Assert.Equal(36.25f, scene.Game.RemainingTime);
