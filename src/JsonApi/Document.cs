@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using FullSerializer;
@@ -234,7 +235,13 @@ namespace JsonApi
 		/// <param name="instance">Instance.</param>
 		public void AddIncludedResource(JsonApiObject instance)
 		{
-			// Unlike SetMainResource, the fields come from the runtime type of the instance.
+			// Unlike SetMainResource, the fields come from the runtime type of the instance. A
+			// resource with the same type and id as one already included is not added again.
+			if (this.included != null && this.included.Any(i => i.Id == instance.Id && i.Type == instance.Type))
+			{
+				return;
+			}
+
 			Resource resource = new Resource(instance.Id, instance.Type);
 
 			// get the fields of the main resource
@@ -250,8 +257,7 @@ namespace JsonApi
 			}
 				
 			// Relations of an included resource are recorded as relationships but are not included
-			// themselves, so inclusion stops one level below the main resource. Nothing checks for
-			// duplicates: an object referenced twice is added twice.
+			// themselves, so inclusion stops one level below the main resource.
 			this.SetResourceDictionaryRecursive(false, resource.Attributes, resource, fields);
 
 			if (this.included == null)
@@ -314,9 +320,9 @@ namespace JsonApi
 		/// <typeparam name="T">The 1st type parameter.</typeparam>
 		public T GetIncludedResource<T>(string id, string type) where T : class, new()
 		{
-			// Matches on both id and type, since ids need only be unique within a type. Expects
-			// Included to be set.
-			Resource includedResource = this.included.FirstOrDefault(i => i.Id == id && i.Type == type);
+			// Matches on both id and type, since ids need only be unique within a type. A document
+			// without included resources yields null.
+			Resource includedResource = this.included?.FirstOrDefault(i => i.Id == id && i.Type == type);
 			if (includedResource == null)
 			{
 				return null;
@@ -360,7 +366,7 @@ namespace JsonApi
 				else if (type == typeof(DateTime))
 				{
 					// Dates are written as text in SerializationHelpers.format.
-					attributes.Add(field.Key, ((DateTime)field.Value).ToString(SerializationHelpers.format));
+					attributes.Add(field.Key, ((DateTime)field.Value).ToString(SerializationHelpers.format, CultureInfo.InvariantCulture));
 				}
 				else if (type == typeof(Guid))
 				{
@@ -396,9 +402,9 @@ namespace JsonApi
 				}
 				else if (typeof(IList).IsAssignableFrom(type))
 				{
-					// A list of resources becomes a to-many relationship. Its element type is read
-					// from the first generic argument.
-					if (typeof(JsonApiObject).IsAssignableFrom(type.GetGenericArguments()[0]))
+					// A list of resources becomes a to-many relationship. Its element type is that
+					// of an array, else the first generic argument.
+					if (typeof(JsonApiObject).IsAssignableFrom(type.GetElementType() ?? type.GetGenericArguments().FirstOrDefault()))
 					{
 						if (resource.Relationships == null)
 						{
@@ -432,10 +438,9 @@ namespace JsonApi
 					}
 					else
 					{
-						// Other lists are copied element by element. The casts require the value
-						// to be a List<object>; any other list type throws InvalidCastException.
-						attributes[field.Key] = Activator.CreateInstance(type);
-						this.SetResourceListRecursive(includeRelations, (List<object>)attributes[field.Key], resource, (List<object>)field.Value);
+						// Other lists and arrays are copied element by element into a List<object>.
+						attributes[field.Key] = new List<object>();
+						this.SetResourceListRecursive(includeRelations, (List<object>)attributes[field.Key], resource, ((IList)field.Value).Cast<object>().ToList());
 					}
 				}
 				else if (typeof(Dictionary<string, object>).IsAssignableFrom(type))
@@ -490,7 +495,7 @@ namespace JsonApi
 				}
 				else if (type == typeof(DateTime))
 				{
-					attributes.Add(((DateTime)field).ToString(SerializationHelpers.format));
+					attributes.Add(((DateTime)field).ToString(SerializationHelpers.format, CultureInfo.InvariantCulture));
 				}
 				else if (type == typeof(Guid))
 				{
@@ -526,7 +531,7 @@ namespace JsonApi
 				}
 				else if (typeof(IList).IsAssignableFrom(type))
 				{
-					if (typeof(JsonApiObject).IsAssignableFrom(type.GetGenericArguments()[0]))
+					if (typeof(JsonApiObject).IsAssignableFrom(type.GetElementType() ?? type.GetGenericArguments().FirstOrDefault()))
 					{
 						if (resource.Relationships == null)
 						{
@@ -558,11 +563,10 @@ namespace JsonApi
 					}
 					else
 					{
-						// Nested lists are rebuilt with the same type, which again must be
-						// List<object>.
-						var elem = Activator.CreateInstance(type);
+						// Nested lists and arrays are rebuilt as List<object>.
+						var elem = new List<object>();
 						attributes.Add(elem);
-						this.SetResourceListRecursive(includeRelations, (List<object>)elem, resource, (List<object>)field);
+						this.SetResourceListRecursive(includeRelations, elem, resource, ((IList)field).Cast<object>().ToList());
 					}
 				}
 				else if (typeof(Dictionary<string, object>).IsAssignableFrom(type))
@@ -643,15 +647,22 @@ namespace JsonApi
 					continue;
 				}
 
+				// A relationship with only links or meta, or with null data, leaves the field at
+				// its default.
+				if (relation.Value.Data == null || relation.Value.Data.ResourceIdentifiers == null)
+				{
+					continue;
+				}
+
 				// resolve to a single object
 				if (relation.Value.Data.IsSingle)
 				{
 					// A single relationship must carry at least one identifier; First throws on an
 					// empty list.
 					ResourceIdentifier firstIdentifier = relation.Value.Data.ResourceIdentifiers.First();
-					var mappedResource = included.FirstOrDefault(i => i.Id == firstIdentifier.Id && i.Type == firstIdentifier.Type);
-					// Identifiers with no matching included entry are skipped, and the field keeps
-					// its default.
+					var mappedResource = included?.FirstOrDefault(i => i.Id == firstIdentifier.Id && i.Type == firstIdentifier.Type);
+					// Identifiers with no matching included entry, or no included section, are
+					// skipped, and the field keeps its default.
 					if (mappedResource != null)
 					{
 						var instance = ResolveType(field.FieldType, mappedResource, included);
@@ -671,7 +682,7 @@ namespace JsonApi
 				var listInstance = instance2 as IList;
 				foreach (ResourceIdentifier identifier in relation.Value.Data.ResourceIdentifiers)
 				{
-					var mappedResource = included.FirstOrDefault(i => i.Id == identifier.Id && i.Type == identifier.Type);
+					var mappedResource = included?.FirstOrDefault(i => i.Id == identifier.Id && i.Type == identifier.Type);
 					if (mappedResource != null)
 					{
 						var obj = this.ResolveType(field.FieldType.GetGenericArguments()[0], mappedResource, included);
@@ -748,9 +759,19 @@ namespace JsonApi
 				}
 				else
 				{
-					// SetValue does not narrow, so the value must fit the field type: a long
-					// attribute cannot fill an int field.
-					field.SetValue(tInstance, attribute.Value);
+					// SetValue does not narrow or parse, so a number is converted to a numeric field's
+					// type (throwing when it does not fit) and date text is read as it was written.
+					object value = attribute.Value;
+					Type fieldType = Nullable.GetUnderlyingType(field.FieldType) ?? field.FieldType;
+					if (value.GetType().IsPrimitive && fieldType.IsPrimitive && value.GetType() != fieldType)
+					{
+						value = Convert.ChangeType(value, fieldType, CultureInfo.InvariantCulture);
+					}
+					else if (value is string && fieldType == typeof(DateTime))
+					{
+						value = DateTime.ParseExact((string)value, SerializationHelpers.format, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+					}
+					field.SetValue(tInstance, value);
 				}
 			}
 		}

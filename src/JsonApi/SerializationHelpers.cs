@@ -118,7 +118,7 @@ namespace JsonApi
 					}
 					else if (type == typeof(DateTime))
 					{
-                        fsOut.AsDictionary[(string)entry.Key] = new fsData(((DateTime)entry.Value).ToString(format));
+                        fsOut.AsDictionary[(string)entry.Key] = new fsData(((DateTime)entry.Value).ToString(format, CultureInfo.InvariantCulture));
 					}
                     else if (type == typeof(Guid))
                     {
@@ -175,7 +175,7 @@ namespace JsonApi
 					}
 					else if (type == typeof(DateTime))
 					{
-						outList.Add(new fsData(((DateTime)entry).ToString(format)));
+						outList.Add(new fsData(((DateTime)entry).ToString(format, CultureInfo.InvariantCulture)));
 					}
 					else if (type == typeof(Guid))
                         {
@@ -202,9 +202,9 @@ namespace JsonApi
 		}
 		
 		/// <summary>
-		/// Converts a JSON object to null, bool, Int32, double, DateTime, Guid, string,
-		/// List&lt;object&gt; or Dictionary&lt;string, object&gt;. dict.Add throws on a key dict
-		/// already holds, so pass an empty dictionary.
+		/// Converts a JSON object to null, bool, Int32 (Int64 beyond its range), double, DateTime,
+		/// Guid, string, List&lt;object&gt; or Dictionary&lt;string, object&gt;. dict.Add throws on
+		/// a key dict already holds, so pass an empty dictionary.
 		/// </summary>
 		public static void ResolveDictionaryRecursive(fsData data, Dictionary<string, object> dict)
 		{
@@ -225,8 +225,10 @@ namespace JsonApi
 					break;
 				case fsDataType.Int64:
 					{
-						// Integers come back as Int32, not the Int64 they were written as.
-						dict.Add(enumerator.Current.Key, (Int32)enumerator.Current.Value.AsInt64);
+						// Integers come back as Int32, not the Int64 they were written as, unless
+						// they do not fit in one.
+						Int64 value = enumerator.Current.Value.AsInt64;
+						dict.Add(enumerator.Current.Key, value >= Int32.MinValue && value <= Int32.MaxValue ? (object)(Int32)value : value);
 					}
 					break;
 				case fsDataType.Double:
@@ -299,7 +301,8 @@ namespace JsonApi
 					break;
 				case fsDataType.Int64:
 					{
-						list.Add((Int32)entry.AsInt64);
+						Int64 value = entry.AsInt64;
+						list.Add(value >= Int32.MinValue && value <= Int32.MaxValue ? (object)(Int32)value : value);
 					}
 					break;
 				case fsDataType.Double:

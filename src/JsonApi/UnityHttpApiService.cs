@@ -161,8 +161,7 @@ namespace JsonApi
         }
 
         /// <summary>
-        /// Same steps as RequestDocument, but it resolves with the main resource as T. The timer
-        /// uses scaled Time.deltaTime, so the timeout follows Time.timeScale.
+        /// Same steps as RequestDocument, but it resolves with the main resource as T.
         /// </summary>
         public IEnumerator RequestResource<T>(global::RSG.Promise<T> promise, Request myRequest) where T : class, new()
         {
@@ -179,7 +178,7 @@ namespace JsonApi
             while(!request.isDone)
             {
                 
-                timer += Time.deltaTime;
+                timer += Time.unscaledDeltaTime;
                 if(timer > myRequest.TimeOut)
                 {
                     promise.Reject(new TimeOutException("The request has timed out."));
@@ -244,7 +243,7 @@ namespace JsonApi
             while(!request.isDone)
             {
                 
-                timer += Time.deltaTime;
+                timer += Time.unscaledDeltaTime;
                 if(timer > myRequest.TimeOut)
                 {
                     promise.Reject(new TimeOutException("The request has timed out."));

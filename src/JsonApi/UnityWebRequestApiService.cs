@@ -13,7 +13,7 @@ namespace JsonApi
 {
     /// <summary>
     /// Same contract as UnityHttpApiService, built on UnityWebRequest. Requests are disposed on
-    /// timeout, on transport error, on error documents and on success.
+    /// every path once they are sent.
     /// </summary>
     public class UnityWebRequestApiService : IApiService
     {
@@ -114,11 +114,13 @@ namespace JsonApi
             if (ResponseCodeIsClientError((int) request.responseCode))
             {
                 promise.Reject(new HttpClientErrorException((HttpClientErrorCode)(int) request.responseCode));
+                request.Dispose();
                 yield break;
             }
             if (ResponseCodeIsServerError((int) request.responseCode))
             {
                 promise.Reject(new HttpServerErrorException((HttpServerErrorCode)(int) request.responseCode));
+                request.Dispose();
                 yield break;
             }
 
@@ -129,6 +131,7 @@ namespace JsonApi
             {
                 promise.Reject(new ApiFormatException("Could not parse server response to JsonApi Document format. \n" 
                                                       + request.downloadHandler.text));
+                request.Dispose();
                 yield break;
             }
             
@@ -149,7 +152,7 @@ namespace JsonApi
 
         /// <summary>
         /// Same steps as RequestDocument, resolving the main resource as T. Here isError rejects as
-        /// NoConnectivityException, and the timer uses scaled Time.deltaTime.
+        /// NoConnectivityException.
         /// </summary>
         public IEnumerator RequestResource<T>(global::RSG.Promise<T> promise, Request jsonApiRequest) where T : class, new()
         {
@@ -165,7 +168,7 @@ namespace JsonApi
 				
             while(!request.isDone)
             {	
-                timer += Time.deltaTime;
+                timer += Time.unscaledDeltaTime;
                 if(timer > jsonApiRequest.TimeOut)
                 {
                     request.Abort();
@@ -188,11 +191,13 @@ namespace JsonApi
             if (ResponseCodeIsClientError((int) request.responseCode))
             {
                 promise.Reject(new HttpClientErrorException((HttpClientErrorCode)(int) request.responseCode));
+                request.Dispose();
                 yield break;
             }
             if (ResponseCodeIsServerError((int) request.responseCode))
             {
                 promise.Reject(new HttpServerErrorException((HttpServerErrorCode)(int) request.responseCode));
+                request.Dispose();
                 yield break;
             }
 
@@ -201,6 +206,7 @@ namespace JsonApi
             {
                 promise.Reject(new ApiFormatException("Could not parse server response to JsonApi Document format. \n" 
                                                       + request.downloadHandler.text));
+                request.Dispose();
                 yield break;
             }
             
@@ -234,7 +240,7 @@ namespace JsonApi
 				
             while(!request.isDone)
             {	
-                timer += Time.deltaTime;
+                timer += Time.unscaledDeltaTime;
                 if(timer > jsonApiRequest.TimeOut)
                 {
                     request.Abort();
@@ -256,11 +262,13 @@ namespace JsonApi
             if (ResponseCodeIsClientError((int) request.responseCode))
             {
                 promise.Reject(new HttpClientErrorException((HttpClientErrorCode)(int) request.responseCode));
+                request.Dispose();
                 yield break;
             }
             if (ResponseCodeIsServerError((int) request.responseCode))
             {
                 promise.Reject(new HttpServerErrorException((HttpServerErrorCode)(int) request.responseCode));
+                request.Dispose();
                 yield break;
             }
 
@@ -269,6 +277,7 @@ namespace JsonApi
             {
                 promise.Reject(new ApiFormatException("Could not parse server response to JsonApi Document format. \n" 
                                                       + request.downloadHandler.text));
+                request.Dispose();
                 yield break;
             }
             
