@@ -8,6 +8,8 @@ using TMPro;
 using TMPro.UI;
 using Torrotec.Framework;
 using Torrotec.Framework.Utilities;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Login.Screens;
@@ -199,6 +201,32 @@ namespace Game.Tests.Login
                 run.RunUntil(() => two.color.a >= 1, 200);
                 Assert.NotEqual(Find<Image>("One").sprite, two.sprite);
             }
+        }
+
+        // In a form, Down moves from a button to a dropdown, then steps the dropdown's value and leaves the focus on it.
+        [Fact]
+        public void ArrowKeysStepTheSelectedDropdownOfAForm()
+        {
+            Engine.Reset();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var form = new GameObject("Form").AddComponent<InputForm>();
+            var controls = new[] { 40f, 0f, -40f }.Select(y =>
+            {
+                var control = y > 0 ? (Selectable)new GameObject("Button").AddComponent<Button>() : new GameObject("Dropdown").AddComponent<Dropdown>();
+                control.transform.SetParent(form.transform);
+                control.transform.position = new Vector3(0, y, 0);
+                (control as Dropdown)?.options.AddRange(new[] { new Dropdown.OptionData("a"), new Dropdown.OptionData("b"), new Dropdown.OptionData("c") });
+                return control;
+            }).ToArray();
+            controls[0].Select();
+            for (var i = 0; i < 2; i++)
+            {
+                Input.Press(KeyCode.DownArrow);
+                Engine.Step();
+            }
+            Engine.Step();
+
+            Assert.Equal((1, 0, controls[1].gameObject), (((Dropdown)controls[1]).value, ((Dropdown)controls[2]).value, EventSystem.current.currentSelectedGameObject));
         }
 
         private static GameRun Start(string folder = null)

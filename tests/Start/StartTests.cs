@@ -1,6 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using Torrotec.Framework;
 using Torrotec.Framework.API;
+using Torrotec.Framework.Console;
+using Torrotec.Framework.Console.Commands;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Start
@@ -52,6 +57,53 @@ namespace Game.Tests.Start
                 user.CurrentGroup = run.Container.Resolve<IGroupService>().Find(user.CurrentGroupId);
                 run.Container.Resolve<IUserService>().Update(user);
                 Assert.Matches(@"""Line cooks"",[^$]*""Groups"": \[\s*\{\s*""\$ref"": ""(\d+)""\s*}\s*]\s*},\s*""\$id"": ""\1""", run.Type("User.ById " + user.Id));
+
+                // A second Global registered and removed again takes only its own commands along.
+                var commands = run.Container.Resolve<CommandService>();
+                var second = new Global();
+                commands.AddCommandClass(second);
+                commands.RemoveCommandClass(second);
+                Assert.StartsWith("UTC: ", run.Type("Global.DateTime"));
+
+                // Tab on a line typed and deleted again completes nothing.
+                var thrown = new List<string>();
+                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message); };
+                Application.logMessageReceived += log;
+                var input = Object.FindObjectOfType<ConsoleController>().GetComponentInChildren<TMP_InputField>();
+                foreach (var typed in new[] { "Glo", "" })
+                {
+                    input.text = typed;
+                    Player.Frame();
+                }
+                Input.Press(KeyCode.Tab);
+                run.RunUntil(() => Input.GetKeyUp(KeyCode.Tab));
+                Application.logMessageReceived -= log;
+                Assert.Equal(("", 0), (input.text, thrown.Count));
+            }
+        }
+
+        // A completion handler that starts another run and subscribes to it hears that run end too.
+        [Fact]
+        public void TheLoaderReportsARunStartedInACompletionHandler()
+        {
+            using (var run = new GameRun())
+            {
+                run.RunUntil(() => run.IsLoaded(run.Scenes.LoginScene));
+                var loader = run.Container.Resolve<SceneLoader>();
+                var heard = new List<string>();
+                loader.EnqueueSceneForLoading(run.Scenes.HelpScene);
+                loader.Start();
+                loader.OnOperationComplete += (s, e) =>
+                {
+                    heard.Add("loaded");
+                    loader.EnqueueSceneForUnloading(run.Scenes.HelpScene);
+                    loader.Start();
+                    loader.OnOperationComplete += (s2, e2) => heard.Add("unloaded");
+                };
+                run.RunUntil(() => heard.Count > 0 && loader.State == SceneLoaderState.Idle);
+
+                Assert.Equal(new[] { "loaded", "unloaded" }, heard);
+                Assert.False(run.IsLoaded(run.Scenes.HelpScene));
             }
         }
     }

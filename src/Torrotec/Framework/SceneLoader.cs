@@ -431,13 +431,14 @@ namespace Torrotec.Framework
 
         private void EmitComplete()
         {
-            if(OnOperationComplete != null)
-            {
-                OnOperationComplete(this, new EventArgs());
-            }
-            // Subscribers are dropped after each run, so handlers must subscribe again for the
-            // next run.
+            // Subscribers are dropped before the handlers run, so each run is reported once, and a
+            // handler that subscribes again (for a run it starts) is kept for the next run.
+            EventHandler handlers = OnOperationComplete;
             OnOperationComplete = null;
+            if(handlers != null)
+            {
+                handlers(this, new EventArgs());
+            }
         }
     }
 }

@@ -22,6 +22,11 @@ namespace Torrotec.Framework.Console
         }
 
         /// <summary>
+        /// The registered instance the method runs on.
+        /// </summary>
+        public ICommandClass CommandClass { get { return commandClass; } }
+
+        /// <summary>
         /// This derives from the command class name.
         /// </summary>
         /// <value>The category.</value>

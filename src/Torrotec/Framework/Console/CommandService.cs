@@ -111,11 +111,11 @@ namespace Torrotec.Framework.Console
                 object[] attributes = methodInfo.GetCustomAttributes (typeof(CommandAttribute), false);
 
                 if (attributes.Length > 0) {
-                    // Matches by full name and removes the first match on each pass. Overloads get
-                    // one pass each, so all of them are removed. When nothing matches, Remove
-                    // receives null and nothing changes.
+                    // Matches this instance's commands by full name and removes the first match on
+                    // each pass. Overloads get one pass each, so all of them are removed. When
+                    // nothing matches, Remove receives null and nothing changes.
                     commands.Remove (commands.Find ((ICommand c) => {
-                        return c.FullName == commandClass.GetType ().Name + "." + methodInfo.Name;
+                        return ((Command) c).CommandClass == commandClass && c.FullName == commandClass.GetType ().Name + "." + methodInfo.Name;
                     }));
                 }
             }

@@ -27,12 +27,12 @@ namespace Torrotec.Framework.Console
         {
             UpdateAutoCompleteText(keys);
 
-            if (matchingAutoComplete != null && Input.GetKeyDown (KeyCode.Tab)) {
+            if (!string.IsNullOrEmpty (matchingAutoComplete) && Input.GetKeyDown (KeyCode.Tab)) {
                 
                 // The remainder is the suggestion with the typed text removed. For input "Glo" and
                 // suggestion "Global.Version", the remainder is "bal.Version", and Tab appends
                 // only "bal".
-                string textShort = autoCompleteText.text.Replace (consoleInput.text, string.Empty);
+                string textShort = autoCompleteText.text.Substring (consoleInput.text.Length);
 
                 if (textShort.Contains ('.')) {
                     consoleInput.text += textShort.Split ('.')[0];
@@ -49,6 +49,7 @@ namespace Torrotec.Framework.Console
         {
             // Empty input shows no suggestion.
             if (consoleInput.text == string.Empty) {
+                matchingAutoComplete = null;
                 autoCompleteText.text = string.Empty;
                 return;
             }

@@ -40,7 +40,7 @@ namespace Torrotec.Framework.Console
                 return;
 
             if (inputHistory[Entries - 1] == inputHistory[Entries - 2])
-                inputHistory.Remove(inputHistory.Last());
+                inputHistory.RemoveAt(Entries - 1);
         }
 
         public void UpdateCurrent(string str)

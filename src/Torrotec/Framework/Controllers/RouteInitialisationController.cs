@@ -30,7 +30,7 @@ namespace Torrotec.Framework.Controllers
 			{
 				SceneManager.LoadScene(sceneControl.Scenes.InitializerScene);
                 
-                if (missionName != null)
+                if (!string.IsNullOrEmpty(missionName))
 				{
                     Mission mission = missionService.GetMission(missionName);
                     // Loads the mission scene and unloads the menu background through

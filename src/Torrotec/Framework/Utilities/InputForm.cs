@@ -54,10 +54,12 @@ namespace Torrotec.Framework.Utilities
                 return;
             }
 
-            // Tab, Up and Down all move focus; ReverseOrder picks the direction.
-            if (Input.GetKeyDown(KeyCode.Tab) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.DownArrow))
+            // Tab moves focus, and so do Up and Down unless a dropdown is selected (they step its
+            // value below); ReverseOrder picks the direction. A new selection is handled next frame.
+            if (Input.GetKeyDown(KeyCode.Tab) || ((Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.DownArrow)) && system.currentSelectedGameObject.GetComponent<Dropdown>() == null))
             {
                 SelectNextInput();
+                return;
             }
 
             // The Dropdown lookup is cached and redone only when the selection changes.

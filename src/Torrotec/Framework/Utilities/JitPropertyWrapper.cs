@@ -16,13 +16,16 @@ namespace Torrotec.Framework.Utilities
         public JitPropertyWrapper(PropertyInfo PropertyInfo)
         {
             propertyInfo = PropertyInfo;
-            // A property lacking either accessor makes CreateDelegate throw in this constructor,
-            // so only read-write properties can be wrapped.
+            // A property without a getter makes CreateDelegate throw in this constructor. One
+            // without a setter is wrapped for reading only.
             var getMethodInfo = PropertyInfo.GetGetMethod(true);
             var setMethodInfo = PropertyInfo.GetSetMethod(true);
 
             getter = (Func<TObject, TValue>) Delegate.CreateDelegate(typeof(Func<TObject, TValue>), getMethodInfo);
-            setter = (Action<TObject, TValue>) Delegate.CreateDelegate(typeof(Action<TObject, TValue>), setMethodInfo);
+            if (setMethodInfo != null)
+            {
+                setter = (Action<TObject, TValue>) Delegate.CreateDelegate(typeof(Action<TObject, TValue>), setMethodInfo);
+            }
         }
 
         #region IPropertyAccessor implementation
@@ -35,7 +38,8 @@ namespace Torrotec.Framework.Utilities
         void IPropertyAccessor.SetValue(object source, object value)
         {
             // The cast throws InvalidCastException for a value of another type, and
-            // NullReferenceException for null when TValue is a value type.
+            // NullReferenceException for null when TValue is a value type. A read-only property
+            // throws NullReferenceException too.
             setter(source as TObject, (TValue) value);
         }
 

@@ -25,9 +25,8 @@ namespace Torrotec.Framework.Utilities
         }
 
         /// <summary>
-        /// Only non-void methods with one to three parameters are supported. Zero parameters also
-        /// falls through to the final throw. Example: string Foo.Bar(string a, object b) becomes
-        /// JitMethodWrapper&lt;Foo, string, object, string&gt;.
+        /// Only non-void methods with up to three parameters are supported. Example: string
+        /// Foo.Bar(string a, object b) becomes JitMethodWrapper&lt;Foo, string, object, string&gt;.
         /// </summary>
         public static IMethodAccessor CreateAccessor(MethodInfo methodInfo)
         {
@@ -36,6 +35,11 @@ namespace Torrotec.Framework.Utilities
                 throw new NotSupportedException();
             var parameterInfos = methodInfo.GetParameters();
 
+            if (parameterInfos.Length == 0)
+            {
+                var wrapperType = typeof(JitMethodWrapper<,>).MakeGenericType(methodInfo.DeclaringType, methodInfo.ReturnType);
+                return (IMethodAccessor) Activator.CreateInstance(wrapperType, methodInfo);
+            }
             if (parameterInfos.Length == 1)
             {
                 var wrapperType = typeof(JitMethodWrapper<,,>).MakeGenericType(methodInfo.DeclaringType,

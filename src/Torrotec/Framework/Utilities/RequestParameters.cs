@@ -54,16 +54,15 @@ namespace Torrotec.Framework.Utilities
                     string key = WWW.UnEscapeURL(parameter[0]);
                     string value = WWW.UnEscapeURL(parameter[1]);
 
-                    // Dictionary.Add throws on a repeated key, so a duplicate parameter stops
-                    // parsing and Done stays false.
-                    parameters.Add(key, value);
+                    // A repeated key keeps its last value.
+                    parameters[key] = value;
                 }
                 else if (parameter.Length == 1)
                 {
                     string key = WWW.UnEscapeURL(parameter[0]);
                     const string value = "";
 
-                    parameters.Add(key, value);
+                    parameters[key] = value;
                 }
                 else
                 {

@@ -44,7 +44,7 @@ namespace Torrotec.Framework.Utilities
 
                 if (repeat)
                 {
-                    Start(time - remaining, true);
+                    Start(time, true);
                 }
             }
         }

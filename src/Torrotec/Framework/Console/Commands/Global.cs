@@ -98,7 +98,7 @@ namespace Torrotec.Framework.Console.Commands
 
             switch (type) {
                 case UnityEngine.LogType.Assert:
-                    modifiedString += "<##00FF00>";
+                    modifiedString += "<#00FF00>";
                     break;
                 case UnityEngine.LogType.Error:
                     modifiedString += "<#FF0000>";
@@ -123,7 +123,7 @@ namespace Torrotec.Framework.Console.Commands
             // Needs a ConsoleController in the scene. The stack trace is shown in italics under
             // the message using rich text tags.
             ConsoleItemController controller = UnityEngine.Object.FindObjectOfType<ConsoleController> ().InstantiateEntry ();
-            controller.Set (null, condition + "\n<i>" + stackTrace + "</i>");
+            controller.Set (null, modifiedString + "\n<i>" + stackTrace + "</i>");
         }
 
         /// <summary>

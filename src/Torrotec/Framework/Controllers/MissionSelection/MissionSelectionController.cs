@@ -143,10 +143,10 @@ namespace Torrotec.Framework.Controllers.MissionSelection
             nullMission2.transform.SetParent(missionSelectionViewPort.transform, false);
             nullMission2.GetComponent<LayoutElement>().minWidth = (viewWidth - nullMission2.GetComponent<LayoutElement>().minWidth) / 2 - 10;
 
-            // This is the index of the last mission. A normalized scroll position is index /
-            // count. For example, 5 missions give count 4, so mission number 3 (index 2) gives
-            // 0.5.
-            var count = Enumerable.Count(missions)-1;
+            // This is the index of the last mission, at least 1 so that a single mission does not
+            // divide by zero. A normalized scroll position is index / count. For example, 5
+            // missions give count 4, so mission number 3 (index 2) gives 0.5.
+            var count = Mathf.Max(1, Enumerable.Count(missions)-1);
             if( missionService.PreviousMission != null)
             {
                 // On return from a mission that still has no score, show that mission. Once it has

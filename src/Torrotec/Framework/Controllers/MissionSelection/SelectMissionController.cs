@@ -231,6 +231,7 @@ namespace Torrotec.Framework.Controllers.MissionSelection
                 yield return null;
                 t += UnityEngine.Time.deltaTime / aTime;
             }
+            r.SetColor(aValue);
 
             // Each renderer's coroutine re-enables the button when its own fade ends.
             button.enabled = true;

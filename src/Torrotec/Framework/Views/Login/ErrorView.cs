@@ -25,6 +25,7 @@ namespace Torrotec.Framework.Views.Login
 
         public void OnDestroy()
         {
+            model.OnLoginReset -= Hide;
             model.OnLoginStart -= Hide;
             model.OnLoginSuccess -= Hide;
             model.OnLoginFail -= Show;

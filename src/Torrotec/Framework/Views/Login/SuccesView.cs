@@ -38,6 +38,8 @@ namespace Torrotec.Framework.Views.Login
         public void OnDestroy()
         {
             succesTimer.OnTimerDepleted -= GotoMainMenu;
+            model.OnLoginReset -= Hide;
+            model.OnLoginStart -= Hide;
             model.OnLoginSuccess -= Show;
         }
 

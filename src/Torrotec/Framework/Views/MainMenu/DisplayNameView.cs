@@ -58,7 +58,10 @@ namespace Torrotec.Framework.Views.MainMenu
         private void UpdateText(User user = null)
         {
             if(user == null)
+            {
+                username.text = string.Empty;
                 return;
+            }
 
             username.text = user.DisplayName;
         }
