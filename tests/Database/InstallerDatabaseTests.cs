@@ -110,5 +110,90 @@ namespace Game.Tests.Database
             Assert.Equal(0.25f, new GamePreferenceService(preferences).GetGamePreferences().GetFloat("Music"));
             Assert.Equal(version + "/" + (build + 1), File.ReadAllText(Path.Combine(Application.persistentDataPath, "version.txt")));
         }
+
+        [Fact]
+        public void GroupServicesSaveEachChangeAndTellOnlyWhatASaveChanged()
+        {
+            IConnection connection = Connect();
+            var users = new UserContext(connection);
+            connection.Open();
+            var organisations = new OrganisationService(users, null);
+            var groups = new GroupService(users, null);
+            var subscriptions = new UserGroupSubscriptionService(users);
+            var organisation = new Organisation { Id = Guid.NewGuid() };
+            organisations.Add(organisation);
+            var ids = new[] { Guid.NewGuid(), Guid.NewGuid() };
+            groups.Add(new Group { Id = ids[0], OrganisationId = organisation.Id });
+            groups.Add(new Group { Id = ids[1], OrganisationId = organisation.Id });
+            var user = new User { Id = Guid.NewGuid() };
+            users.Users.Add(user);
+            users.SaveChanges();
+            var told = new List<string>();
+            user.PropertyChanged += (name, value) => told.Add(name);
+            user.DisplayName = "Anna";
+            users.Users.Update(user);
+            users.SaveChanges();
+            user.Token = "t";
+            users.Users.Update(user);
+            users.SaveChanges();
+            Assert.Equal(new[] { "DisplayName", "Token" }, told);
+
+            subscriptions.SubscribeToGroup(user.Id, ids[0]);
+            subscriptions.SubscribeToGroups(user.Id, ids);
+            Assert.Equal(ids.OrderBy(i => i), subscriptions.Subscriptions(user.Id).Select(s => s.GroupId).OrderBy(i => i));
+            subscriptions.UnsubscribeAll(user.Id);
+            groups.Remove(ids[0]);
+            groups.Remove(ids[1]);
+            organisations.Remove(organisation.Id);
+            Assert.Equal((0, 0), (connection.Box.SelectCount("from Groups"), connection.Box.SelectCount("from Organisations")));
+        }
+
+        [Table("Shelves")]
+        public class Shelf
+        {
+            [PrimaryKey] public Guid Id { get; set; }
+            [NavigationProperty] public IList<Jar> Jars { get; set; }
+            [NavigationProperty] public IList<Box> Boxes { get; set; }
+        }
+
+        [Table("Jars")]
+        public class Jar
+        {
+            [PrimaryKey] public Guid Id { get; set; }
+            [ForeignKey("Shelves", ConstrainmentType.SetNull)] public Guid ShelfId { get; set; }
+            [NavigationProperty] public Shelf Shelf { get; set; }
+        }
+
+        [Table("Boxes")]
+        public class Box
+        {
+            [PrimaryKey] public Guid Id { get; set; }
+            [ForeignKey("Shelves", ConstrainmentType.SetNull)] public Guid ShelfId { get; set; }
+            [NavigationProperty] public Shelf Shelf { get; set; }
+        }
+
+        public class ShelfContext : DocumentContext
+        {
+            public ShelfContext(IConnection connection) : base(connection) { }
+            public DbSet<Shelf> Shelves { get; set; }
+            public DbSet<Jar> Jars { get; set; }
+            public DbSet<Box> Boxes { get; set; }
+        }
+
+        // Two tables whose foreign keys to one table share a name: each row joins only its own table's collection.
+        [Fact]
+        public void ARowJoinsOnlyTheCollectionOfItsOwnTable()
+        {
+            var connection = new Connection(new iBoxDB.LocalServer.DB(new byte[0]));
+            var context = new ShelfContext(connection);
+            connection.Open();
+            var shelf = new Shelf { Id = Guid.NewGuid() };
+            context.Shelves.Add(shelf);
+            var jar = new Jar { Id = Guid.NewGuid(), ShelfId = shelf.Id };
+            context.Jars.Add(jar);
+            context.SaveChanges();
+            Assert.Equal(new[] { jar }, shelf.Jars);
+            Assert.Null(shelf.Boxes);
+        }
     }
 }

@@ -61,8 +61,8 @@ namespace Torrotec.Framework
         }
 
         /// <summary>
-        /// The first write fixes the key's exact type. A later write with a different T, even a
-        /// related numeric type, throws, and only DeleteKey lets the type change. Nothing is
+        /// The first non-null write fixes the key's exact type. A later write with a different T,
+        /// even a related numeric type, throws, and only DeleteKey lets the type change. Nothing is
         /// persisted until ConfigurationService.Update.
         /// </summary>
         public void SetValue<T> (string key, T value)
@@ -74,7 +74,7 @@ namespace Torrotec.Framework
             if (!ConfigurationEntries.ContainsKey (key)) {
                 ConfigurationEntries.Add (key, value);
 
-            } else if (ConfigurationEntries [key].GetType () != typeof (T)) {
+            } else if (ConfigurationEntries [key] != null && ConfigurationEntries [key].GetType () != typeof (T)) {
 
                 throw new InvalidCastException ("key " + key + " is already in the configuration but not of type " + typeof (T).Name);
 

@@ -225,6 +225,7 @@ namespace Torrotec.Framework
             {
                 originalValues.GetEntityProperty(modifiedProperty.Name).Value = modifiedProperty.Value;
                 originalValues.GetEntityProperty(modifiedProperty.Name).State = EntityPropertyState.Unchanged;
+                modifiedProperty.State = EntityPropertyState.Unchanged;
 
                 if (notifyChanged != null)
                     notifyChanged.FirePropertyChanged(modifiedProperty.Name, modifiedProperty.Value);

@@ -64,6 +64,7 @@ namespace Torrotec.Framework
 			}
 
 			userContext.Groups.Remove(group);
+			userContext.SaveChanges();
 		}
 
 		public void Update(Torrotec.Framework.API.GroupDTO groupDTO)

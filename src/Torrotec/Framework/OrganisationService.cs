@@ -64,6 +64,7 @@ namespace Torrotec.Framework
 			}
 
 			userContext.Organisations.Remove(group);
+			userContext.SaveChanges();
 		}
 
 		public void Update(Torrotec.Framework.API.OrganisationDTO organisationDTO)

@@ -239,9 +239,9 @@ namespace Torrotec.Framework
                 for (int j = 0; j < refPrincipleRrelations.Count; ++j)
                 {
                     TableRelation secondReferenceFromRelative = refPrincipleRrelations[j];
-                    // The back collection is matched by foreign key name alone. It is the related
-                    // table's principal relation that uses the same key property.
-                    if (secondReferenceFromRelative.ForeignKeyPropertyName != reference.ForeignKeyPropertyName)
+                    // The back collection is the related table's principal relation that uses the
+                    // same key property and points at this entry's table.
+                    if (secondReferenceFromRelative.ForeignKeyPropertyName != reference.ForeignKeyPropertyName || secondReferenceFromRelative.DbSet != entry.DbSet)
                     {
                         continue;
                     }

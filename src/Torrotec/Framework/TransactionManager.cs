@@ -76,6 +76,10 @@ namespace Torrotec.Framework
 
         public void Rollback()
         {
+            if (transaction != null)
+            {
+                transaction.Dispose();
+            }
             transaction = null;
         }
 

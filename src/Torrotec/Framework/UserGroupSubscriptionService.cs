@@ -24,7 +24,7 @@ namespace Torrotec.Framework
 
                 if (groupSubscription == null)
                 {
-                    return;
+                    continue;
                 }
 
                 userContext.GroupSubscriptions.Add(groupSubscription);
@@ -93,7 +93,7 @@ namespace Torrotec.Framework
         public void UnsubscribeFromGroup(Guid userId, Guid groupId)
         {
             // Every row for the pair is removed, duplicates included.
-            IEnumerable<GroupSubscription> groupSubscription = userContext.GroupSubscriptions.SelectWhere(" WHERE GroupId = ? AND UserId = ?", groupId, userId);
+            IEnumerable<GroupSubscription> groupSubscription = userContext.GroupSubscriptions.SelectWhere(" WHERE GroupId == ? & UserId == ?", groupId, userId);
 
             userContext.GroupSubscriptions.RemoveRange(groupSubscription);
             userContext.SaveChanges();
@@ -102,7 +102,7 @@ namespace Torrotec.Framework
         public void UnsubscribeAll(Guid userId)
         {
             // Removes the user's subscriptions in all groups with a single save.
-            IEnumerable<GroupSubscription> groupSubscriptions = userContext.GroupSubscriptions.SelectWhere(" WHERE UserId = ?", userId);
+            IEnumerable<GroupSubscription> groupSubscriptions = userContext.GroupSubscriptions.SelectWhere(" WHERE UserId == ?", userId);
 
             userContext.GroupSubscriptions.RemoveRange(groupSubscriptions);
             userContext.SaveChanges();

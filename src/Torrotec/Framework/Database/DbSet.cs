@@ -140,7 +140,7 @@ namespace Torrotec.Framework.Database {
 		/// </summary>
 		public void Load () {
 			IPropertyAccessor propertyAccessor = PropertyInfoHelper.GetAccessor (this.metaData.GetEntityProperty (this.metaData.PrimaryKey));
-			IList resultSet = this.selectDelegate.Invoke (connection.Box, "from " + this.metaData.TableName, null) as IList;
+			IList resultSet = (IList) Activator.CreateInstance (typeof (List<>).MakeGenericType (this.EntityType), this.selectDelegate.Invoke (connection.Box, "from " + this.metaData.TableName, null));
 			for (int i = 0; i < resultSet.Count; i++) {
 				object entity = resultSet [i];
                 EntityKey key = new EntityKey(this.metaData.TableName, this.metaData.PrimaryKey, propertyAccessor.GetValue(entity));
@@ -158,7 +158,7 @@ namespace Torrotec.Framework.Database {
 			IPropertyAccessor propertyAccessor = PropertyInfoHelper.GetAccessor (this.metaData.GetEntityProperty (this.metaData.PrimaryKey));
 			// The query follows the table clause. For example, table "Item" and query "where
 			// Id==?" give "from Item where Id==?".
-			IList resultSet = this.selectDelegate.Invoke (connection.Box, "from " + this.metaData.TableName + " " + query, arguments) as IList;
+			IList resultSet = (IList) Activator.CreateInstance (typeof (List<>).MakeGenericType (this.EntityType), this.selectDelegate.Invoke (connection.Box, "from " + this.metaData.TableName + " " + query, arguments));
 			for (int i = 0; i < resultSet.Count; i++) {
 				object entity = resultSet [i];
                 EntityKey key = new EntityKey(this.metaData.TableName, this.metaData.PrimaryKey, propertyAccessor.GetValue(entity));

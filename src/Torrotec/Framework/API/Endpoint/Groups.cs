@@ -80,6 +80,7 @@ namespace Torrotec.Framework.API.Endpoint
 				.OnResource("users")
 				.One(userId.ToString())
 				.OnResource("groups")
+				.WithHeader("X-API-Version", config.Apiversion.ToString())
 				.WithHeader("X-API-Key", config.ApiKey)
 				.WithHeader("Content-Type", config.ContentType)
 				.WithHeader("Accept", config.AcceptType)
