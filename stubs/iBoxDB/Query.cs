@@ -1,5 +1,5 @@
-// Part of the iBoxDB stand-in: reads a query "from T [WHERE] condition [ORDER BY col [DESC]] [LIMIT skip[, count]]".
-// Conditions: == = != >, & && AND, ||, parentheses; operands are columns, ? parameters, null, true, false, integers.
+// Part of the iBoxDB stand-in: reads a query "from T [WHERE] condition [ORDER BY col [DESC]] [LIMIT skip, count]".
+// Conditions: == = != >, & &&, ||, parentheses; operands are columns, ? parameters, null, true, false, integers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -47,10 +47,8 @@ namespace iBoxDB.LocalServer
             if (Accept("limit"))
             {
                 Skip = int.Parse(Next());
-                if (Accept(","))
-                {
-                    Take = int.Parse(Next());
-                }
+                Expect(",");
+                Take = int.Parse(Next());
             }
             if (Peek() != null)
             {
@@ -131,7 +129,7 @@ namespace iBoxDB.LocalServer
         private Func<Func<string, object>, bool> And()
         {
             var left = Condition();
-            while (Accept("&") || Accept("&&") || Accept("and"))
+            while (Accept("&") || Accept("&&"))
             {
                 var a = left;
                 var b = Condition();
