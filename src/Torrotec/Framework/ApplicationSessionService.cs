@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenject;
 using UnityEngine;
-using System.Runtime.InteropServices;
 using Torrotec.Framework.Time;
 
 namespace Torrotec.Framework
@@ -83,9 +82,7 @@ namespace Torrotec.Framework
             Sync(ActiveSession);
         }
 
-        public void EndSession(
-            [Optional, DefaultParameterValue(SessionEndType.Standard)]
-            SessionEndType sessionEndType)
+        public void EndSession(SessionEndType sessionEndType = SessionEndType.Standard)
         {
             if (ActiveSession == null)
                 throw new EndSessionException("No application session is running.");
