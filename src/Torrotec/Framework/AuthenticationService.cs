@@ -31,14 +31,14 @@ namespace Torrotec.Framework
 		}
 
 		[Inject]
-		public AuthenticationService(IUserService userService, IGroupService groupService, IOrganisationService organisationService, IUserGroupSubscriptionService userGroupSubscriptionService, Token TokenEndpoint)
+		public AuthenticationService(IUserService userService, IGroupService groupService, IOrganisationService organisationService, IUserGroupSubscriptionService userGroupSubscriptionService, Token tokenEndpoint)
 		{
 			this.userService = userService;
 			this.groupService = groupService;
 			this.organisationService = organisationService;
 			this.userGroupSubscriptionService = userGroupSubscriptionService;
 
-			server = TokenEndpoint;
+			server = tokenEndpoint;
 		}
 
 		public IPromise<User> ServerAuthentication(string emailAddress, string password)
