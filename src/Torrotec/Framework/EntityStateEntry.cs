@@ -107,12 +107,12 @@ namespace Torrotec.Framework
         {
             foreach (EntityProperty currentProperty in currentValues.All)
             {
-                object valueChangerOnObject = currentProperty.RetrieveValueFromObject(entity);
+                object valueOnObject = currentProperty.RetrieveValueFromObject(entity);
 
-                if (currentProperty.Value == null && valueChangerOnObject == null)
+                if (currentProperty.Value == null && valueOnObject == null)
                     continue;
 
-                if (currentProperty.Value == null && valueChangerOnObject != null || !currentProperty.Value.Equals(valueChangerOnObject))
+                if (currentProperty.Value == null && valueOnObject != null || !currentProperty.Value.Equals(valueOnObject))
                 {
                     currentProperty.ApplyValueToObject(entity);
                     currentProperty.State = EntityPropertyState.Unchanged;
