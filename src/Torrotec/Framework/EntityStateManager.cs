@@ -135,9 +135,7 @@ namespace Torrotec.Framework
         /// </summary>
         public EntityStateEntry Attach(object entity)
         {
-            EntityStateEntry entry = AttachInternal(entity, false);
-
-            return entry;
+            return AttachInternal(entity, false);
         }
 
         /// <summary>

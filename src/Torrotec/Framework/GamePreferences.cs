@@ -96,8 +96,7 @@ namespace Torrotec.Framework
             {
                 // Unboxing requires the exact type. An int read through GetFloat throws, as does a
                 // null slot read as a value type; both surface as InvalidCastException.
-                T value = (T)this.Values[key];
-                return value;
+                return (T)this.Values[key];
             }
             catch
             {
