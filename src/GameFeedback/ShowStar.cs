@@ -26,10 +26,10 @@ namespace GameFeedback
         private void Start()
         {
             // Reacts to every state change but only acts on Score.
-            globalGameController.GlobalGameStateEvent += ShowTheCorrectStart;
+            globalGameController.GlobalGameStateEvent += ShowTheCorrectStar;
         }
 
-        private void ShowTheCorrectStart()
+        private void ShowTheCorrectStar()
         {
             if (globalGameController.GlobalGameState != GlobalGameState.Score)
             {
