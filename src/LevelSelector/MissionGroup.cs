@@ -75,9 +75,9 @@ namespace LevelSelector
       }
       else
       {
-        foreach (var mission in missionButtons)
+        foreach (var button in missionButtons)
         {
-          Destroy(mission.gameObject);
+          Destroy(button.gameObject);
         }
 
         missionButtons.Clear();
