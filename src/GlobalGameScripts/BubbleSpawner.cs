@@ -95,13 +95,13 @@ namespace GlobalGameScripts
 
         private void AddBubble(Bubble.Parameters parameters)
         {
-            Bubble obj = bubbleFactory.Create(parameters);
+            Bubble newBubble = bubbleFactory.Create(parameters);
 
-            obj.transform.SetParent(transform, false);
+            newBubble.transform.SetParent(transform, false);
 
             Vector3 normalScale = Vector3.one * 0.9f;
             // Scale follows the same divisor as size, e.g. 0.9 / 1.8 = 0.5 at difficulty 3.
-            obj.transform.localScale = globalGameController.Difficulty <= 1
+            newBubble.transform.localScale = globalGameController.Difficulty <= 1
                 ? normalScale
                 : normalScale / (globalGameController.Difficulty * 0.6f);
 
@@ -129,9 +129,9 @@ namespace GlobalGameScripts
                 }
             }
 
-            bubbles.Add(obj);
-            obj.transform.localPosition = position;
-            obj.pressentEvent += BubbleClicked;
+            bubbles.Add(newBubble);
+            newBubble.transform.localPosition = position;
+            newBubble.pressentEvent += BubbleClicked;
         }
 
         private void BubbleClicked(Bubble bubble)
