@@ -32,7 +32,7 @@ namespace GameFeedback
         {
             audioSource.clip = CountDownThree;
             // Plays the "three" clip 0.1 s after the object first becomes active.
-            StartCoroutine(WaitSecondsToExecute(new Action(() => audioSource.Play()), 0.1f));
+            StartCoroutine(WaitSecondsToExecute(() => audioSource.Play(), 0.1f));
         }
 
         public void DeductNumber()
@@ -44,7 +44,7 @@ namespace GameFeedback
             // The clip speaks the number shown after the decrement: 3 (then 2) selects
             // CountDownTwo, and any other value selects CountDownOne.
             audioSource.clip = number == 3 ? CountDownTwo : CountDownOne;
-            StartCoroutine(WaitSecondsToExecute(new Action(() => audioSource.Play()), 0.1f));
+            StartCoroutine(WaitSecondsToExecute(() => audioSource.Play(), 0.1f));
             // The event fires only on the call that reads 1. After that the text shows 0.
             if (number == 1)
             {
