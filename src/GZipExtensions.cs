@@ -49,8 +49,7 @@ public static class GZipExtensions
             {
                 using (StreamReader reader = new StreamReader(gZipIn))
                 {
-                    string output = reader.ReadToEnd();
-                    return output;
+                    return reader.ReadToEnd();
                 }
             }
         }
