@@ -29,8 +29,7 @@ namespace Torrotec.Framework
 					return null;
 				}
 
-				ObjectiveSession playerSession = sessionContext.ObjectiveSessions.Find(activeSessionId.Value);
-				return playerSession;
+				return sessionContext.ObjectiveSessions.Find(activeSessionId.Value);
 			}
 		}
 

@@ -30,8 +30,7 @@ namespace Torrotec.Framework
 					return null;
 				}
 
-				PlayerSession playerSession = sessionContext.PlayerSessions.Find(activeSessionId.Value);
-				return playerSession;
+				return sessionContext.PlayerSessions.Find(activeSessionId.Value);
 			}
 		}
 

@@ -82,8 +82,7 @@ namespace Torrotec.Framework
 
 			try
 			{
-				U rVal = (U)ActiveSession.CustomData[key];
-				return rVal;
+				return (U)ActiveSession.CustomData[key];
 			}
 			catch
 			{

@@ -78,7 +78,7 @@ namespace Torrotec.Framework
             }
 
             // Both the ids and the loaded User and Group objects are set on the new entity.
-            GroupSubscription groupSubscription = new GroupSubscription
+            return new GroupSubscription
             {
                 Id = Guid.NewGuid(),
                 UserId = userId,
@@ -86,8 +86,6 @@ namespace Torrotec.Framework
                 GroupId = groupId,
                 Group = group
             };
-
-            return groupSubscription;
         }
 
         public void UnsubscribeFromGroup(Guid userId, Guid groupId)
