@@ -56,14 +56,14 @@ namespace Torrotec.Framework
 
 		public void Remove(Guid organisationId)
 		{
-			Organisation group = Find(organisationId);
+			Organisation organisation = Find(organisationId);
 
-			if (group == null)
+			if (organisation == null)
 			{
 				throw new Exception("Group not found.");
 			}
 
-			userContext.Organisations.Remove(group);
+			userContext.Organisations.Remove(organisation);
 			userContext.SaveChanges();
 		}
 

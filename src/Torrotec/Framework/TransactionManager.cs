@@ -121,7 +121,7 @@ namespace Torrotec.Framework
                 DbSet dbSet = dbSetManager.GetSet(entry.EntityKey.SetName);
                 string tableName = dbSet.MetaData.TableName;
 
-                var bin = transaction.Bind(tableName, entry.EntityKey.Key);
+                var binder = transaction.Bind(tableName, entry.EntityKey.Key);
 
                 Type entityType = entry.Entity.GetType();
 
@@ -137,7 +137,7 @@ namespace Torrotec.Framework
                 // The accessor calls the closed generic method on this binder with the entity as
                 // its argument.
                 var accessor = MethodInfoHelper.GetAccessor(method);
-                accessor.Invoke(bin, entry.Entity);
+                accessor.Invoke(binder, entry.Entity);
             }
         }
 
@@ -149,7 +149,7 @@ namespace Torrotec.Framework
 
                 string tableName = dbSetManager.GetSet(entry.EntityKey.SetName).MetaData.TableName;
 
-                var box = transaction.Bind(tableName, entry.EntityKey.Key);
+                var binder = transaction.Bind(tableName, entry.EntityKey.Key);
 
                 Type entityType = entry.Entity.GetType();
 
@@ -163,7 +163,7 @@ namespace Torrotec.Framework
                 }
 
                 var accessor = MethodInfoHelper.GetAccessor(method);
-                accessor.Invoke(box, entry.Entity);
+                accessor.Invoke(binder, entry.Entity);
             }
         }
     }
