@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using Zenject;
 using UnityEngine;
-using System.Runtime.InteropServices;
 using Torrotec.Framework.Time;
 
 namespace Torrotec.Framework
@@ -97,9 +96,7 @@ namespace Torrotec.Framework
             Sync(ActiveSession);
         }
 
-        public void EndSession(
-            [Optional, DefaultParameterValue(SessionEndType.Standard)]
-            SessionEndType sessionEndType)
+        public void EndSession(SessionEndType sessionEndType = SessionEndType.Standard)
         {
             if (ActiveSession == null)
                 throw new EndSessionException("No mission session is running.");

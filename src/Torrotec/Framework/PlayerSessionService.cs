@@ -35,7 +35,7 @@ namespace Torrotec.Framework
 		}
 
 		[Zenject.Inject]
-		public PlayerSessionService(SessionContext sessionContext, IUserService userService, ITimeService timeService, IApplicationSessionService applicationSessionService, global::Torrotec.Framework.API.Endpoint.PlayerSessions server) : base(timeService)
+		public PlayerSessionService(SessionContext sessionContext, IUserService userService, ITimeService timeService, IApplicationSessionService applicationSessionService, PlayerSessions server) : base(timeService)
 		{
 			this.sessionContext = sessionContext;
 			this.userService = userService;
