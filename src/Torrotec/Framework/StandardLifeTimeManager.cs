@@ -107,7 +107,7 @@ namespace Torrotec.Framework
                 // StartedAt.
                 DateTime date = timeService.GetDateTime(TimeFormat.UTC) > applicationSession.StartedAt
                     ? timeService.GetDateTime(TimeFormat.UTC)
-                        : applicationSession.StartedAt + TimeSpan.FromTicks(10000000);
+                        : applicationSession.StartedAt + TimeSpan.FromTicks(TimeSpan.TicksPerSecond);
 
                 applicationSession.SetSessionEndType(SessionEndType.Abnormal);
                 applicationSession.ModifiedAt = date;
@@ -135,7 +135,7 @@ namespace Torrotec.Framework
             {
                 DateTime date = timeService.GetDateTime(TimeFormat.UTC) > playerSession.StartedAt
                     ? timeService.GetDateTime(TimeFormat.UTC)
-                        : playerSession.StartedAt + TimeSpan.FromTicks(10000000);
+                        : playerSession.StartedAt + TimeSpan.FromTicks(TimeSpan.TicksPerSecond);
 
                 playerSession.SetSessionEndType(SessionEndType.Abnormal);
                 playerSession.ModifiedAt = date;
@@ -152,7 +152,7 @@ namespace Torrotec.Framework
             {
                 DateTime date = timeService.GetDateTime(TimeFormat.UTC) > missionSession.StartedAt
                     ? timeService.GetDateTime(TimeFormat.UTC)
-                        : missionSession.StartedAt + TimeSpan.FromTicks(10000000);
+                        : missionSession.StartedAt + TimeSpan.FromTicks(TimeSpan.TicksPerSecond);
 
                 missionSession.SetSessionEndType(SessionEndType.Abnormal);
                 missionSession.ModifiedAt = date;
@@ -169,7 +169,7 @@ namespace Torrotec.Framework
             {
                 DateTime date = timeService.GetDateTime(TimeFormat.UTC) > objectiveSession.StartedAt
                     ? timeService.GetDateTime(TimeFormat.UTC)
-                        : objectiveSession.StartedAt + TimeSpan.FromTicks(10000000);
+                        : objectiveSession.StartedAt + TimeSpan.FromTicks(TimeSpan.TicksPerSecond);
 
                 objectiveSession.SetSessionEndType(SessionEndType.Abnormal);
                 objectiveSession.ModifiedAt = date;
