@@ -147,7 +147,7 @@ namespace Torrotec.Framework
 
                 foreach (AsyncOperation a in asyncOperations)
                 {
-                    val += a.progress / 1f;
+                    val += a.progress;
                 }
 
                 // Unloads are synchronous, so each finished one counts as a full 1.0 toward the
