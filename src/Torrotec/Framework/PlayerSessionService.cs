@@ -30,13 +30,12 @@ namespace Torrotec.Framework
 					return null;
 				}
 
-				PlayerSession playerSession = sessionContext.PlayerSessions.Find(activeSessionId.Value);
-				return playerSession;
+				return sessionContext.PlayerSessions.Find(activeSessionId.Value);
 			}
 		}
 
 		[Zenject.Inject]
-		public PlayerSessionService(SessionContext sessionContext, IUserService userService, ITimeService timeService, IApplicationSessionService applicationSessionService, global::Torrotec.Framework.API.Endpoint.PlayerSessions server) : base(timeService)
+		public PlayerSessionService(SessionContext sessionContext, IUserService userService, ITimeService timeService, IApplicationSessionService applicationSessionService, PlayerSessions server) : base(timeService)
 		{
 			this.sessionContext = sessionContext;
 			this.userService = userService;
