@@ -32,7 +32,7 @@ namespace JsonApi
                     // A single entry with attributes, relationships or links makes the whole list
                     // count as resources. For example, [{id,type},{id,type,attributes}] gives
                     // false.
-                    bool isData = true;
+                    bool areIdentifiers = true;
 
                     // Each entry must be an object with id and type, otherwise the dictionary
                     // indexer throws. The object case below is more lenient.
@@ -41,10 +41,10 @@ namespace JsonApi
                         resources.Add(CreateResource(fsData));
 
                         if (IsResource(fsData.AsDictionary))
-                            isData = false;
+                            areIdentifiers = false;
                     }
 
-                    instance = new PrimaryData(resources, isData);
+                    instance = new PrimaryData(resources, areIdentifiers);
 
                     return fsResult.Success;
                 }
