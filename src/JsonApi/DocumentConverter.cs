@@ -58,10 +58,10 @@ namespace JsonApi
             fsData result = fsData.CreateDictionary();
             var typedInstance = (Document) instance;
 
-            fsData attributedData;
-            if (Serializer.TrySerialize(typedInstance.JsonApi, out attributedData).Succeeded &&
-                !attributedData.IsNull)
-                result.AsDictionary["jsonapi"] = attributedData;
+            fsData jsonApiData;
+            if (Serializer.TrySerialize(typedInstance.JsonApi, out jsonApiData).Succeeded &&
+                !jsonApiData.IsNull)
+                result.AsDictionary["jsonapi"] = jsonApiData;
 
             fsData linkData;
             if (Serializer.TrySerialize(typedInstance.Links, out linkData).Succeeded &&
