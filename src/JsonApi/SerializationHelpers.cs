@@ -187,15 +187,15 @@ namespace JsonApi
 					}
 					else if (typeof(IList).IsAssignableFrom(entry.GetType()))
 					{
-						fsData list2 = fsData.CreateList();
-						SerializeListRecursive(list2, (IList)entry);
-						outList.Add(list2);
+						fsData newList = fsData.CreateList();
+						SerializeListRecursive(newList, (IList)entry);
+						outList.Add(newList);
 					}
 					else if (typeof(IDictionary).IsAssignableFrom(entry.GetType()))
 					{
-						fsData dict2 = fsData.CreateDictionary();
-						SerializeDictionaryRecursive(dict2, (IDictionary)entry);
-						outList.Add(dict2);
+						fsData newDict = fsData.CreateDictionary();
+						SerializeDictionaryRecursive(newDict, (IDictionary)entry);
+						outList.Add(newDict);
 					}
 				}
 			}
@@ -330,9 +330,9 @@ namespace JsonApi
                         break;
 				case fsDataType.Array:
 					{
-						List<object> list2 = new List<object>();
-						ResolveListRecursive(entry, list2);
-						list.Add(list2);
+						List<object> newList = new List<object>();
+						ResolveListRecursive(entry, newList);
+						list.Add(newList);
 					}
 					break;
 				case fsDataType.Object:
