@@ -678,8 +678,7 @@ namespace JsonApi
 					throw new Exception("Cannot resolve relationship as the class field is not a collection.");
 				}
 
-				object instance2 = Activator.CreateInstance(field.FieldType);
-				var listInstance = instance2 as IList;
+				var listInstance = Activator.CreateInstance(field.FieldType) as IList;
 				foreach (ResourceIdentifier identifier in relation.Value.Data.ResourceIdentifiers)
 				{
 					var mappedResource = included?.FirstOrDefault(i => i.Id == identifier.Id && i.Type == identifier.Type);
