@@ -353,8 +353,7 @@ namespace JsonApi
             {
                 // The payload is sent as UTF-8, so "é" takes 2 bytes.
                 var raw = Encoding.UTF8.GetBytes(jsonApiRequest.Payload);
-                UploadHandler uH = new UploadHandlerRaw(raw);
-                request.uploadHandler = uH;
+                request.uploadHandler = new UploadHandlerRaw(raw);
             }
             
             // A new buffer on every request. The parsing code reads downloadHandler.text and needs
