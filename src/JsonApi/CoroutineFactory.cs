@@ -17,7 +17,7 @@ namespace JsonApi
             {
                 // Adding the component runs Awake at once, so instance is set before
                 // StartCoroutine. Unity's null check also replaces a destroyed host.
-                GameObject go = new GameObject("Coroutines", typeof(CoroutineFactory));
+                new GameObject("Coroutines", typeof(CoroutineFactory));
             }
 
             instance.StartCoroutine(coroutine);

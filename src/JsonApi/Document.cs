@@ -306,8 +306,7 @@ namespace JsonApi
 					throw new System.ArgumentException("T should be a single class but is a collection.");
 				}
 
-				var instance = ResolveType(typeof(T), this.Data.Resource, this.included);
-				return instance as T;
+				return ResolveType(typeof(T), this.Data.Resource, this.included) as T;
 			}
 		}
 
