@@ -306,8 +306,7 @@ namespace JsonApi
 					throw new System.ArgumentException("T should be a single class but is a collection.");
 				}
 
-				var instance = ResolveType(typeof(T), this.Data.Resource, this.included);
-				return instance as T;
+				return ResolveType(typeof(T), this.Data.Resource, this.included) as T;
 			}
 		}
 
@@ -678,8 +677,7 @@ namespace JsonApi
 					throw new Exception("Cannot resolve relationship as the class field is not a collection.");
 				}
 
-				object instance2 = Activator.CreateInstance(field.FieldType);
-				var listInstance = instance2 as IList;
+				var listInstance = Activator.CreateInstance(field.FieldType) as IList;
 				foreach (ResourceIdentifier identifier in relation.Value.Data.ResourceIdentifiers)
 				{
 					var mappedResource = included?.FirstOrDefault(i => i.Id == identifier.Id && i.Type == identifier.Type);
