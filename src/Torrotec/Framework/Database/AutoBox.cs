@@ -29,8 +29,7 @@ namespace Torrotec.Framework.Database {
         }
 
         public bool Delete (string table, params object[] key) {
-            var result = this.autoBox.Delete (table, key);
-            return result;
+            return this.autoBox.Delete (table, key);
         }
 
         public DB GetDatabase () {
@@ -38,8 +37,7 @@ namespace Torrotec.Framework.Database {
         }
 
         public bool Insert<V> (string table, params V[] values) where V : class {
-            var result = this.autoBox.Insert<V> (table, values);
-            return result;
+            return this.autoBox.Insert<V> (table, values);
         }
 
         public long NewId (byte name, long step = 1) {
@@ -47,8 +45,7 @@ namespace Torrotec.Framework.Database {
         }
 
         public bool Replace<V> (string table, params V[] values) where V : class {
-            var result = this.autoBox.Replace<V> (table, values);
-            return result;
+            return this.autoBox.Replace<V> (table, values);
         }
 
         public IBEnumerable<Local> Select (string QL, params object[] arguments) {
@@ -72,18 +69,15 @@ namespace Torrotec.Framework.Database {
         }
 
         public bool Update<V> (string table, params V[] values) where V : class {
-            var result = this.autoBox.Update<V> (table, values);
-            return result;
+            return this.autoBox.Update<V> (table, values);
         }
 
         public bool Update<V> (string table, object key, V value) where V : class {
-            var result = this.autoBox.Update<V> (table, key, value);
-            return result;
+            return this.autoBox.Update<V> (table, key, value);
         }
 
         public bool Update<V> (string table, object[] key, V value) where V : class {
-            var result = this.autoBox.Update<V> (table, key, value);
-            return result;
+            return this.autoBox.Update<V> (table, key, value);
         }
 
         /// <summary>

@@ -193,8 +193,7 @@ namespace Torrotec.Framework.Database {
 
 		private object FindByKeyDatabase (object key) {
 			// The key is wrapped as a one-element array, so only a single-value key is passed.
-			object foundEntity = this.selectKeyDelegate.Invoke (connection.Box, this.metaData.TableName, new object[] { key });
-			return foundEntity;
+			return this.selectKeyDelegate.Invoke (connection.Box, this.metaData.TableName, new object[] { key });
 		}
 	}
 }

@@ -40,9 +40,7 @@ namespace Torrotec.Framework.Database
         /// </summary>
         public CommitResult Commit()
         {
-            var original = iBox.Commit();
-
-            return original;
+            return iBox.Commit();
         }
 
         public void Dispose()
