@@ -21,18 +21,18 @@ namespace Torrotec.Framework.Database
             return iBox.Bind(tableName);
         }
 
-        public iBoxDB.LocalServer.Binder Bind(string tableName, object k)
+        public iBoxDB.LocalServer.Binder Bind(string tableName, object key)
         {
-            return iBox.Bind(tableName, k);
+            return iBox.Bind(tableName, key);
         }
 
         /// <summary>
         /// A single key resolves to the overload above. An object[] is passed here as one composite
         /// key.
         /// </summary>
-        public iBoxDB.LocalServer.Binder Bind(string tableName, params object[] ks)
+        public iBoxDB.LocalServer.Binder Bind(string tableName, params object[] key)
         {
-            return iBox.Bind(tableName, ks);
+            return iBox.Bind(tableName, key);
         }
 
         /// <summary>
