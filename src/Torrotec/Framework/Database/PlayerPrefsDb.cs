@@ -40,10 +40,10 @@ namespace Torrotec.Framework.Database
                 callbackCreateNew();
                 return;
             }
-            var stringData = System.Convert.FromBase64String(PlayerPrefs.GetString("db1.box"));
+            var compressedData = System.Convert.FromBase64String(PlayerPrefs.GetString("db1.box"));
             // The decoded size is the stored original length, so both keys must come from the same
             // Save.
-            var result = LZ4Codec.Decode(stringData, 0, stringData.Length, PlayerPrefs.GetInt("outputLength"));
+            var result = LZ4Codec.Decode(compressedData, 0, compressedData.Length, PlayerPrefs.GetInt("outputLength"));
             callbackLoad(result);
         }
 
