@@ -243,9 +243,9 @@ namespace Torrotec.Framework.Models.Profile
             button.interactable = false;
         }
 
-        private void OnGroupSelected(Group obj)
+        private void OnGroupSelected(Group group)
         {
-            if (obj == null)
+            if (group == null)
             {
                 button.interactable = false;
                 return;
