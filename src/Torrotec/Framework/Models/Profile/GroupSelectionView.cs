@@ -35,7 +35,7 @@ namespace Torrotec.Framework.Models.Profile
         /// Lists the new organisation's groups with none chosen, and clears the model's group to
         /// match.
         /// </summary>
-        private void OnOrganisationSelected(Organisation organisationName, IEnumerable<string> groupNames)
+        private void OnOrganisationSelected(Organisation organisation, IEnumerable<string> groupNames)
         {
             SetGroups(groupNames, -1);
             controller.SelectGroup(-1);
