@@ -28,7 +28,7 @@ namespace Torrotec.Framework.API.Endpoint
         public IPromise<Document> GetOne (string emailAddress, string password)
         {
             var promise = new Promise<Document> ();
-            var d = new DocumentBuilder ()
+            var doc = new DocumentBuilder ()
                 .AddMeta ("emailAddress", emailAddress)
                 .AddMeta ("password", password)
                 .Build ();
@@ -40,7 +40,7 @@ namespace Torrotec.Framework.API.Endpoint
                 .WithHeader ("X-API-Key", config.ApiKey)
                 .WithHeader ("Content-Type", config.ContentType)
                 .WithHeader ("Accept", config.AcceptType)
-                .WithPayload (d)
+                .WithPayload (doc)
                 .TimeOut (AuthenticationTimeOut)
                 .Build ();
 
