@@ -124,7 +124,7 @@ namespace Torrotec.Framework.Database.Migrations
             return dbSetMetaDatas;
         }
 
-        private void MigrateTables(MethodInfo migrateTableNonGeneric, DB.AutoBox persistentDatabase, DB.AutoBox streamingDatabase, DB.AutoBox memoryDatabase, List<DbSetMetaData> dbSetMetaDatas)
+        private void MigrateTables(MethodInfo generalMigrateTableMethod, DB.AutoBox persistentDatabase, DB.AutoBox streamingDatabase, DB.AutoBox memoryDatabase, List<DbSetMetaData> dbSetMetaDatas)
         {
             // Invoked by reflection so T is the entity type. An exception from MigrateTable
             // arrives wrapped in TargetInvocationException.
@@ -134,7 +134,7 @@ namespace Torrotec.Framework.Database.Migrations
 
                 if (attributes != null && attributes.Length > 0)
                 {
-                    MethodInfo generalMethod = migrateTableNonGeneric.MakeGenericMethod(metaData.EntityType);
+                    MethodInfo generalMethod = generalMigrateTableMethod.MakeGenericMethod(metaData.EntityType);
 
                     generalMethod.Invoke(this, new object[] { metaData, persistentDatabase, streamingDatabase, memoryDatabase, (attributes[0] as MigrateAttribute).MigrationType });
                 }
