@@ -247,12 +247,10 @@ namespace Torrotec.Framework.Utilities
 
             if (ReverseOrder())
             {
-                Selectable it = selectable.FindSelectableOnUp();
-                return it;
+                return selectable.FindSelectableOnUp();
             }
 
-            Selectable it2 = selectable.FindSelectableOnDown();
-            return it2;
+            return selectable.FindSelectableOnDown();
         }
 
         /// <summary>
