@@ -128,15 +128,15 @@ namespace Torrotec.Framework.Utilities
 
             if (submitButton == null)
             {
-                Button it = system.currentSelectedGameObject.GetComponent<Button>();
+                Button selectedButton = system.currentSelectedGameObject.GetComponent<Button>();
 
-                if (it == null)
+                if (selectedButton == null)
                 {
                     return;
                 }
 
-                it.Select();
-                it.onClick.Invoke();
+                selectedButton.Select();
+                selectedButton.onClick.Invoke();
                 return;
             }
 
@@ -145,9 +145,9 @@ namespace Torrotec.Framework.Utilities
                 return;
             }
 
-            InputForm it1 = system.currentSelectedGameObject.GetComponentInParent<InputForm>();
+            InputForm selectedForm = system.currentSelectedGameObject.GetComponentInParent<InputForm>();
 
-            if (it1 == null || it1 != this)
+            if (selectedForm == null || selectedForm != this)
             {
                 return;
             }
@@ -197,11 +197,11 @@ namespace Torrotec.Framework.Utilities
 
         private void InputFieldSelectionBehaviour(GameObject current, Selectable next)
         {
-            InputField npn = next.GetComponent<InputField>();
+            InputField nextInputField = next.GetComponent<InputField>();
 
-            if (npn != null)
+            if (nextInputField != null)
             {
-                npn.ActivateInputField();
+                nextInputField.ActivateInputField();
             }
         }
 
