@@ -243,10 +243,10 @@ namespace Torrotec.Framework.Console
             // Execute the one with a proper matching amount of arguments.
             object output = null;
 
-            ICommand methodInfo = validCommands.Where(c => c.Parameters.Length == arguments.Count)
+            ICommand matchingCommand = validCommands.Where(c => c.Parameters.Length == arguments.Count)
                                                 .FirstOrDefault();
 
-            if (methodInfo == null)
+            if (matchingCommand == null)
             {
                 output = StringConstants.CommandParametersCountIncorrect;
                 entry.Set(inputHistory.Current, output.ToString());
@@ -257,7 +257,7 @@ namespace Torrotec.Framework.Console
             // message.
             try // catch the most common exceptions that occur
             {
-                output = methodInfo.Execute(arguments.ToArray());
+                output = matchingCommand.Execute(arguments.ToArray());
             }
             catch (ParameterCountException)
             {
