@@ -9,7 +9,7 @@ namespace Torrotec.Framework.Controllers
     /// </summary>
     public class AuthorisationController : MonoBehaviour
     {
-        private IPlayerService userService;
+        private IPlayerService playerService;
         private SceneControl sceneControl;
         
         /// <summary>
@@ -24,7 +24,7 @@ namespace Torrotec.Framework.Controllers
         {
             // Acts only while the loader is idle, so these unloads are not queued onto an
             // operation already running.
-            if (!this.userService.IsPlayerActive && sceneControl.Loader.State == SceneLoaderState.Idle)
+            if (!this.playerService.IsPlayerActive && sceneControl.Loader.State == SceneLoaderState.Idle)
             {
                 this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.MainMenuScene);
                 this.sceneControl.Loader.EnqueueSceneForUnloading(this.sceneControl.Scenes.MissionSelectionScene);
@@ -51,9 +51,9 @@ namespace Torrotec.Framework.Controllers
         }
 
         [Inject]
-        public void MonoConstructor(IPlayerService userService, SceneControl sceneControl)
+        public void MonoConstructor(IPlayerService playerService, SceneControl sceneControl)
         {
-            this.userService = userService;
+            this.playerService = playerService;
             this.sceneControl = sceneControl;
         }
     }
