@@ -11,13 +11,13 @@ namespace Torrotec.Framework.Controllers.Login
         LoginModel model;
 
         [Inject]
-        ErrorView errorController;
+        ErrorView errorView;
 
         [Inject]
-        SuccesView succesController;
+        SuccesView succesView;
 
         [Inject]
-        LoginButtonView loginButtonController;
+        LoginButtonView loginButtonView;
 
         [Inject]
         SceneControl sceneControl;
