@@ -18,9 +18,9 @@ namespace Torrotec.Framework.Views.Profile
             OnPlayerNameChanged(model.PlayerName);
         }
 
-        private void OnPlayerNameChanged(string obj)
+        private void OnPlayerNameChanged(string playerName)
         {
-            label.ApplyParameters(new Dictionary<string, object> { { "user", obj } });
+            label.ApplyParameters(new Dictionary<string, object> { { "user", playerName } });
         }
     }
 }
