@@ -139,9 +139,9 @@ namespace Torrotec.Framework.Controllers.MissionSelection
                 prevMission = mission;
             }
 
-            GameObject nullMission2 = Instantiate<GameObject>(nullMissionPrefab);
-            nullMission2.transform.SetParent(missionSelectionViewPort.transform, false);
-            nullMission2.GetComponent<LayoutElement>().minWidth = (viewWidth - nullMission2.GetComponent<LayoutElement>().minWidth) / 2 - 10;
+            GameObject lastNullMission = Instantiate<GameObject>(nullMissionPrefab);
+            lastNullMission.transform.SetParent(missionSelectionViewPort.transform, false);
+            lastNullMission.GetComponent<LayoutElement>().minWidth = (viewWidth - lastNullMission.GetComponent<LayoutElement>().minWidth) / 2 - 10;
 
             // This is the index of the last mission, at least 1 so that a single mission does not
             // divide by zero. A normalized scroll position is index / count. For example, 5
