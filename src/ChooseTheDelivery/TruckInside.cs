@@ -62,11 +62,11 @@ namespace ChooseTheDelivery
 
 
             // Faulty readings are whole degrees: 16 to 44 for fresh/dry, -5 to 44 for cold.
-            ThermalReading.Celsius n = new ThermalReading.Celsius(correctFreshDry ? 4.5f : UnityEngine.Random.Range(16, 45));
-            freshDry.Set(n);
+            ThermalReading.Celsius freshDryTemperature = new ThermalReading.Celsius(correctFreshDry ? 4.5f : UnityEngine.Random.Range(16, 45));
+            freshDry.Set(freshDryTemperature);
 
-            ThermalReading.Celsius v = new ThermalReading.Celsius(correctCold ? -18 : UnityEngine.Random.Range(-5, 45));
-            cold.Set(v);
+            ThermalReading.Celsius coldTemperature = new ThermalReading.Celsius(correctCold ? -18 : UnityEngine.Random.Range(-5, 45));
+            cold.Set(coldTemperature);
 
             // Shuffle so the three trolleys that share the status differ per truck. All others are
             // reset to correct.
