@@ -80,7 +80,7 @@ namespace CleaningUSPHStandard
             globalGameController.EndScenarioEvent += GlobalGameController_EndScenarioEvent;
         }
 
-        private void GlobalGameController_EndScenarioEvent(bool obj)
+        private void GlobalGameController_EndScenarioEvent(bool correctly)
         {
             // Markers appear on every scenario end, win or loss.
             foreach (var item in buckets)

@@ -79,7 +79,7 @@ namespace HandlingStorage
       globalGameController.EndScenarioEvent += GlobalGameController_EndScenarioEvent;
     }
 
-    private void GlobalGameController_EndScenarioEvent(bool obj)
+    private void GlobalGameController_EndScenarioEvent(bool correctly)
     {
       foreach (var cm in cleaningMaterials)
       {
