@@ -65,8 +65,8 @@ namespace InfectedWounds
     /// </summary>
     T GetRandomEnum<T>()
     {
-      var array = Enum.GetValues(typeof(T));
-      var value = (T)array.GetValue(UnityEngine.Random.Range(0, array.Length));
+      var values = Enum.GetValues(typeof(T));
+      var value = (T)values.GetValue(UnityEngine.Random.Range(0, values.Length));
 
       return value;
     }
