@@ -66,9 +66,7 @@ namespace InfectedWounds
     T GetRandomEnum<T>()
     {
       var values = Enum.GetValues(typeof(T));
-      var value = (T)values.GetValue(UnityEngine.Random.Range(0, values.Length));
-
-      return value;
+      return (T)values.GetValue(UnityEngine.Random.Range(0, values.Length));
     }
 
     void CheckIfStart()
