@@ -62,20 +62,20 @@ namespace PreventCrossContamination
         private void MouseSlicer_SliceEvent()
         {
             button.interactable = true;
-            Sprite image = knifeIcon;
+            Sprite sprite = knifeIcon;
             if (mouseSlicer.LastType == Item.Type.CheeseAndDairy)
-                image = knifeCheeseAndDairy;
+                sprite = knifeCheeseAndDairy;
             if (mouseSlicer.LastType == Item.Type.ChickenAndPoultry)
-                image = knifeChickenAndPoultry;
+                sprite = knifeChickenAndPoultry;
             if (mouseSlicer.LastType == Item.Type.FishAndSeaFood)
-                image = knifeFishAndSeafood;
+                sprite = knifeFishAndSeafood;
             if (mouseSlicer.LastType == Item.Type.Meat)
-                image = knifeMeat;
+                sprite = knifeMeat;
             if (mouseSlicer.LastType == Item.Type.None)
-                image = knifeIcon;
+                sprite = knifeIcon;
             if (mouseSlicer.LastType == Item.Type.VegetablesAndFruits)
-                image = knifeVegetablesAndFruit;
-            this.image.sprite = image;
+                sprite = knifeVegetablesAndFruit;
+            this.image.sprite = sprite;
         }
 
         private void Start()
