@@ -82,17 +82,17 @@ namespace PreventCrossContamination
         private RectTransform AddMaskObject(string name, Vector2 pivot)
         {
             GameObject go = new GameObject(name);
-            RectTransform maskRight = go.AddComponent<RectTransform>();
+            RectTransform maskTransform = go.AddComponent<RectTransform>();
             Image image = go.AddComponent<Image>();
             go.transform.SetParent(transform, false);
-            maskRight.pivot = pivot;
+            maskTransform.pivot = pivot;
             // Height starts at zero; OnDrag stretches it to the drag length.
-            maskRight.sizeDelta = new Vector2(objectToSliceMax, 0);
+            maskTransform.sizeDelta = new Vector2(objectToSliceMax, 0);
             Mask mask = go.AddComponent<Mask>();
             // The mask graphic is hidden; it only clips its children.
             mask.showMaskGraphic = false;
             go.transform.position = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0);
-            return maskRight;
+            return maskTransform;
         }
 
         /// <summary>
