@@ -98,13 +98,13 @@ namespace PreventCrossContamination
         /// <summary>
         /// The copy is unparented, so the caller must parent and position it.
         /// </summary>
-        private RectTransform CopyImage(RectTransform go)
+        private RectTransform CopyImage(RectTransform original)
         {
-            GameObject go2 = new GameObject("Image");
-            RectTransform recTrans = go2.AddComponent<RectTransform>();
-            Image image = go2.AddComponent<Image>();
-            image.sprite = go.gameObject.GetComponent<Image>().sprite;
-            recTrans.sizeDelta = go.sizeDelta;
+            GameObject go = new GameObject("Image");
+            RectTransform recTrans = go.AddComponent<RectTransform>();
+            Image image = go.AddComponent<Image>();
+            image.sprite = original.gameObject.GetComponent<Image>().sprite;
+            recTrans.sizeDelta = original.sizeDelta;
             return recTrans;
         }
 
