@@ -134,12 +134,12 @@ namespace PreventCrossContamination
             // Adds objectToSliceMax to the height so a drag shorter than the item does not clip
             // the copied half.
             maskRight.sizeDelta = new Vector2(maskRight.sizeDelta.x, maskRight.sizeDelta.y + objectToSliceMax);
-            var rigthSlice = CopyImage(objectToSlice.RectTransform);
+            var rightSlice = CopyImage(objectToSlice.RectTransform);
             // The copy is parented, then its scale is reset and it is moved onto the item, so each
             // mask shows only its side of the original.
-            rigthSlice.transform.SetParent(maskRight, true);
-            rigthSlice.transform.localScale = Vector3.one;
-            rigthSlice.gameObject.transform.position = objectToSlice.gameObject.transform.position;
+            rightSlice.transform.SetParent(maskRight, true);
+            rightSlice.transform.localScale = Vector3.one;
+            rightSlice.gameObject.transform.position = objectToSlice.gameObject.transform.position;
             maskLeft.pivot = new Vector2(1, .5f);
             maskLeft.sizeDelta = new Vector2(maskLeft.sizeDelta.x, maskLeft.sizeDelta.y + objectToSliceMax);
             var leftSlice = CopyImage(objectToSlice.RectTransform);
