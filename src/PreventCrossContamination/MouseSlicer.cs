@@ -82,29 +82,29 @@ namespace PreventCrossContamination
         private RectTransform AddMaskObject(string name, Vector2 pivot)
         {
             GameObject go = new GameObject(name);
-            RectTransform maskRight = go.AddComponent<RectTransform>();
+            RectTransform maskTransform = go.AddComponent<RectTransform>();
             Image image = go.AddComponent<Image>();
             go.transform.SetParent(transform, false);
-            maskRight.pivot = pivot;
+            maskTransform.pivot = pivot;
             // Height starts at zero; OnDrag stretches it to the drag length.
-            maskRight.sizeDelta = new Vector2(objectToSliceMax, 0);
+            maskTransform.sizeDelta = new Vector2(objectToSliceMax, 0);
             Mask mask = go.AddComponent<Mask>();
             // The mask graphic is hidden; it only clips its children.
             mask.showMaskGraphic = false;
             go.transform.position = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0);
-            return maskRight;
+            return maskTransform;
         }
 
         /// <summary>
         /// The copy is unparented, so the caller must parent and position it.
         /// </summary>
-        private RectTransform CopyImage(RectTransform go)
+        private RectTransform CopyImage(RectTransform original)
         {
-            GameObject go2 = new GameObject("Image");
-            RectTransform recTrans = go2.AddComponent<RectTransform>();
-            Image image = go2.AddComponent<Image>();
-            image.sprite = go.gameObject.GetComponent<Image>().sprite;
-            recTrans.sizeDelta = go.sizeDelta;
+            GameObject go = new GameObject("Image");
+            RectTransform recTrans = go.AddComponent<RectTransform>();
+            Image image = go.AddComponent<Image>();
+            image.sprite = original.gameObject.GetComponent<Image>().sprite;
+            recTrans.sizeDelta = original.sizeDelta;
             return recTrans;
         }
 
@@ -134,12 +134,12 @@ namespace PreventCrossContamination
             // Adds objectToSliceMax to the height so a drag shorter than the item does not clip
             // the copied half.
             maskRight.sizeDelta = new Vector2(maskRight.sizeDelta.x, maskRight.sizeDelta.y + objectToSliceMax);
-            var rigthSlice = CopyImage(objectToSlice.RectTransform);
+            var rightSlice = CopyImage(objectToSlice.RectTransform);
             // The copy is parented, then its scale is reset and it is moved onto the item, so each
             // mask shows only its side of the original.
-            rigthSlice.transform.SetParent(maskRight, true);
-            rigthSlice.transform.localScale = Vector3.one;
-            rigthSlice.gameObject.transform.position = objectToSlice.gameObject.transform.position;
+            rightSlice.transform.SetParent(maskRight, true);
+            rightSlice.transform.localScale = Vector3.one;
+            rightSlice.gameObject.transform.position = objectToSlice.gameObject.transform.position;
             maskLeft.pivot = new Vector2(1, .5f);
             maskLeft.sizeDelta = new Vector2(maskLeft.sizeDelta.x, maskLeft.sizeDelta.y + objectToSliceMax);
             var leftSlice = CopyImage(objectToSlice.RectTransform);
